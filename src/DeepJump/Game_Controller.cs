@@ -466,7 +466,7 @@ namespace DeepJump
             goTemp.transform.parent = trActiveContainer;
             // The orb starts at the pivot's negated yaw, so it spawns in the same place on screen
             // however far the tower is turned.
-            goTemp.GetComponent<DeepJump.Orb>().Init(_levelData.speedOrb, -trPivot.eulerAngles.y);
+            goTemp.GetComponent<Orb>().Init(_levelData.speedOrb, -trPivot.eulerAngles.y);
         }
 
         public void Generate_LongWall(Level _levelData)
@@ -475,7 +475,7 @@ namespace DeepJump
 
             goTemp.transform.parent = trActiveContainer;
             goTemp.transform.position = new Vector3(0, 0, 0);
-            goTemp.GetComponent<DeepJump.Wall>().Init(_levelData.speedLongWall, -trPivot.localEulerAngles.y);
+            goTemp.GetComponent<Wall>().Init(_levelData.speedLongWall, -trPivot.localEulerAngles.y);
         }
 
         public void Generate_ShortWall(Level _levelData)
@@ -484,7 +484,7 @@ namespace DeepJump
 
             goTemp.transform.parent = trActiveContainer;
             goTemp.transform.position = new Vector3(0, 0, 0);
-            goTemp.GetComponent<DeepJump.Wall>().Init(_levelData.speedShortWall, -trPivot.localEulerAngles.y);
+            goTemp.GetComponent<Wall>().Init(_levelData.speedShortWall, -trPivot.localEulerAngles.y);
         }
 
         /// <summary>
@@ -505,7 +505,7 @@ namespace DeepJump
             indexes.Remove(randomIndex);
 
             goTemp.transform.position = new Vector3(points[randomIndex].x, Game_Controller.floorGlobalHeight, points[randomIndex].z);
-            goTemp.GetComponent<DeepJump.Coin>().Activate();
+            goTemp.GetComponent<Coin>().Activate();
         }
 
         public void Generate_CoinAuto()

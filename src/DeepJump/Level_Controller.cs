@@ -55,6 +55,7 @@ namespace DeepJump
                 PlayerPrefs.SetInt("gameplay.level", 1);
                 PlayerPrefs.SetInt("gameplay.levelCycle", 0);
                 PlayerPrefs.SetInt("gameplay.levelSimplify", 0);
+                PlayerPrefs.SetInt("gameplay.Day", 1);
             }
 
             levelCycle = PlayerPrefs.GetInt("gameplay.levelCycle");

@@ -1,0 +1,7 @@
+/// <summary>
+/// A spawned obstacle that can be taken off its floor.
+/// </summary>
+public interface IRemovable
+{
+    void Remove();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// What a daily reward day gives: coins or a skin.
+/// </summary>
+public enum RewardType
+{
+    coin,
+    skin
+}

@@ -1,0 +1,1209 @@
+// Plain stand-in for Unity's engine, written for this project: the frame loop and lifecycle (Engine, the
+// host's hooks), coroutines and yield instructions, Invoke, Destroy, Instantiate, Time, Input, Screen.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Root;
+        internal string m_MethodName;
+        internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
+        internal bool m_Done;
+        internal int m_YieldFrame = -1;
+        internal bool m_YieldInEnd;
+        internal bool m_HasTime;
+        internal double m_ResumeTime;
+        internal bool m_Realtime;
+        internal bool m_EndOfFrame;
+        internal Coroutine m_WaitFor;
+
+        internal Coroutine() { }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        double m_Until = -1;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_Until < 0) m_Until = Engine.s_UnscaledTime + waitTime;
+                if (Engine.s_UnscaledTime + 1e-6 < m_Until) return true;
+                m_Until = -1;
+                return false;
+            }
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => !m_Predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => m_Predicate();
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
+    public static class Engine
+    {
+        const double Eps = 1e-6;
+
+        sealed class Messages
+        {
+            public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
+            public bool HasUpdates;
+        }
+
+        sealed class InvokeEntry
+        {
+            public MonoBehaviour Owner;
+            public string Name;
+            public MethodInfo Method;
+            public double Due;
+            public float Repeat;
+            public int Frame;
+            public bool Cancelled;
+        }
+
+        sealed class DestroyEntry
+        {
+            public Object Obj;
+            public double Due;
+        }
+
+        sealed class FieldPlan
+        {
+            public FieldInfo Field;
+            public bool EngineRules;
+            public bool Skip;
+            public bool IsUnityEvent;
+        }
+
+        internal static readonly List<Transform> s_Roots = new List<Transform>();
+        static readonly List<Behaviour> s_Updaters = new List<Behaviour>();
+        static readonly List<Behaviour> s_PendingStarts = new List<Behaviour>();
+        static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+        static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+        static readonly List<DestroyEntry> s_Destroys = new List<DestroyEntry>();
+        static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
+        static readonly Dictionary<(Type, string), List<MethodInfo>> s_Methods = new Dictionary<(Type, string), List<MethodInfo>>();
+        static readonly Dictionary<Type, FieldPlan[]> s_Plans = new Dictionary<Type, FieldPlan[]>();
+        static readonly Dictionary<Type, bool> s_NeedsDeep = new Dictionary<Type, bool>();
+
+        internal static double s_Time;
+        internal static double s_UnscaledTime;
+        internal static float s_DeltaTime;
+        internal static float s_UnscaledDeltaTime;
+        internal static int s_Frame;
+        internal static bool s_InEndPhase;
+
+        // Host hooks (no Unity name).
+        public static bool CatchExceptions;
+        public static event Action OnReset;
+
+        public static void SetLayerName(int layer, string name) => LayerMask.SetName(layer, name);
+
+        public static void Run(float seconds)
+        {
+            const float dt = 1f / 60f;
+            int frames = (int)Math.Ceiling(seconds * 60.0 - 1e-4);
+            for (int i = 0; i < frames; i++) Step(dt);
+        }
+
+        public static void Step(float dt)
+        {
+            if (dt < 0f) dt = 0f;
+            s_Frame++;
+            s_UnscaledDeltaTime = dt;
+            s_UnscaledTime += dt;
+            s_DeltaTime = dt * Time.timeScale;
+            s_Time += s_DeltaTime;
+            Input.BeginFrame();
+
+            RunStarts();
+            CallUpdates(m => m.FixedUpdate);
+            CallUpdates(m => m.Update);
+            RunCoroutines(false);
+            RunInvokes();
+            CallUpdates(m => m.LateUpdate);
+            s_InEndPhase = true;
+            try
+            {
+                RunCoroutines(true);
+            }
+            finally
+            {
+                s_InEndPhase = false;
+            }
+            RunDestroys();
+            s_Coroutines.RemoveAll(c => c.m_Done);
+            s_Invokes.RemoveAll(e => e.Cancelled);
+        }
+
+        public static void Reset()
+        {
+            bool catching = CatchExceptions;
+            CatchExceptions = true;
+            try
+            {
+                foreach (var t in s_Roots.ToArray())
+                {
+                    if (!ReferenceEquals(t, null) && t.m_GameObject != null) DestroyNow(t.m_GameObject);
+                }
+            }
+            finally
+            {
+                CatchExceptions = catching;
+            }
+            s_Roots.Clear();
+            s_Updaters.Clear();
+            s_PendingStarts.Clear();
+            s_Coroutines.Clear();
+            s_Invokes.Clear();
+            s_Destroys.Clear();
+            s_Time = 0;
+            s_UnscaledTime = 0;
+            s_DeltaTime = 0f;
+            s_UnscaledDeltaTime = 0f;
+            s_Frame = 0;
+            Time.timeScale = 1f;
+            Time.fixedDeltaTime = 0.02f;
+            Input.ResetState();
+            Screen.SetResolution(1080, 1920, true);
+            LayerMask.ResetNames();
+            PlayerPrefs.ResetMemory();
+            Physics.gravity = new Vector3(0f, -9.81f, 0f);
+            Random.Reseed();
+            OnReset?.Invoke();
+        }
+
+        // ---- objects and hierarchy ----
+
+        internal static void InitGameObject(GameObject go, Type transformType)
+        {
+            var t = (Transform)Create(transformType);
+            t.m_GameObject = go;
+            go.m_Transform = t;
+            go.m_Components.Add(t);
+            s_Roots.Add(t);
+        }
+
+        internal static void Reparent(Transform t, Transform p)
+        {
+            if (t.m_Parent != null) t.m_Parent.m_Children.Remove(t);
+            else s_Roots.Remove(t);
+            t.m_Parent = p;
+            if (p != null) p.m_Children.Add(t);
+            else if (!t.m_Destroyed) s_Roots.Add(t);
+        }
+
+        static object Create(Type t)
+        {
+            try
+            {
+                return Activator.CreateInstance(t, true);
+            }
+            catch (MissingMethodException)
+            {
+                return RuntimeHelpers.GetUninitializedObject(t);
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
+                return null;
+            }
+        }
+
+        internal static Component AddComponent(GameObject go, Type type)
+        {
+            if (go == null || go.m_Destroyed || type == null) return null;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+            {
+                Debug.LogError("AddComponent asking for invalid type " + type.Name);
+                return null;
+            }
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                if (type == typeof(RectTransform) && !(go.m_Transform is RectTransform)) ReplaceTransform(go, type);
+                return go.m_Transform;
+            }
+            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                {
+                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
+                }
+            }
+            var c = (Component)Create(type);
+            c.m_GameObject = go;
+            go.m_Components.Add(c);
+            if (c is Behaviour b && go.activeInHierarchy) Wake(b);
+            return c;
+        }
+
+        static void ReplaceTransform(GameObject go, Type type)
+        {
+            Transform old = go.m_Transform;
+            var t = (Transform)Create(type);
+            t.m_GameObject = go;
+            t.m_LocalPosition = old.m_LocalPosition;
+            t.m_LocalRotation = old.m_LocalRotation;
+            t.m_LocalScale = old.m_LocalScale;
+            t.m_Parent = old.m_Parent;
+            var list = old.m_Parent != null ? old.m_Parent.m_Children : s_Roots;
+            int i = list.IndexOf(old);
+            if (i >= 0) list[i] = t;
+            foreach (var c in old.m_Children)
+            {
+                c.m_Parent = t;
+                t.m_Children.Add(c);
+            }
+            old.m_Children.Clear();
+            old.m_Destroyed = true;
+            go.m_Components[0] = t;
+            go.m_Transform = t;
+        }
+
+        internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive)
+        {
+            var stack = new Stack<Transform>();
+            for (int i = s_Roots.Count - 1; i >= 0; i--) stack.Push(s_Roots[i]);
+            while (stack.Count > 0)
+            {
+                Transform t = stack.Pop();
+                GameObject go = t.m_GameObject;
+                if (go == null || go.m_Destroyed || go.m_Held) continue;
+                if (!includeInactive && !go.m_ActiveSelf) continue;
+                yield return go;
+                for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
+            }
+        }
+
+        internal static Object FindObject(Type type, bool includeInactive)
+        {
+            var l = FindObjects(type, includeInactive, true);
+            return l.Count > 0 ? l[0] : null;
+        }
+
+        internal static List<Object> FindObjects(Type type, bool includeInactive, bool first = false)
+        {
+            var result = new List<Object>();
+            foreach (var go in AllGameObjects(includeInactive))
+            {
+                if (type.IsInstanceOfType(go))
+                {
+                    result.Add(go);
+                    if (first) return result;
+                    continue;
+                }
+                foreach (var c in go.m_Components)
+                {
+                    if (c.m_Destroyed || !type.IsInstanceOfType(c)) continue;
+                    if (!includeInactive && c is Behaviour b && !b.m_Enabled) continue;
+                    result.Add(c);
+                    if (first) return result;
+                }
+            }
+            return result;
+        }
+
+        internal static GameObject FindGameObject(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            bool rooted = path.StartsWith("/");
+            string[] parts = path.Trim('/').Split('/');
+            foreach (var go in AllGameObjects(false))
+            {
+                if (go.m_Name != parts[parts.Length - 1]) continue;
+                Transform t = go.m_Transform;
+                bool ok = true;
+                for (int i = parts.Length - 2; i >= 0 && ok; i--)
+                {
+                    t = t.m_Parent;
+                    ok = t != null && t.m_GameObject.m_Name == parts[i];
+                }
+                if (ok && (!rooted || t.m_Parent == null)) return go;
+            }
+            return null;
+        }
+
+        // ---- lifecycle ----
+
+        static Messages GetMessages(Type type)
+        {
+            if (s_Messages.TryGetValue(type, out var m)) return m;
+            m = new Messages();
+            if (typeof(MonoBehaviour).IsAssignableFrom(type))
+            {
+                m.Awake = FindMessage(type, "Awake");
+                m.OnEnable = FindMessage(type, "OnEnable");
+                m.Start = FindMessage(type, "Start");
+                m.FixedUpdate = FindMessage(type, "FixedUpdate");
+                m.Update = FindMessage(type, "Update");
+                m.LateUpdate = FindMessage(type, "LateUpdate");
+                m.OnDisable = FindMessage(type, "OnDisable");
+                m.OnDestroy = FindMessage(type, "OnDestroy");
+                m.HasUpdates = m.FixedUpdate != null || m.Update != null || m.LateUpdate != null;
+            }
+            s_Messages[type] = m;
+            return m;
+        }
+
+        static bool IsCoreType(Type t) =>
+            t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object)
+            || t == typeof(object) || t == typeof(Transform) || t == typeof(GameObject);
+
+        static MethodInfo FindMessage(Type type, string name)
+        {
+            for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
+            {
+                foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (mi.Name == name && mi.GetParameters().Length == 0 && !mi.IsAbstract && !mi.ContainsGenericParameters) return mi;
+                }
+            }
+            return null;
+        }
+
+        static List<MethodInfo> MethodsNamed(Type type, string name)
+        {
+            if (s_Methods.TryGetValue((type, name), out var list)) return list;
+            list = new List<MethodInfo>();
+            for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
+            {
+                foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsAbstract && !mi.ContainsGenericParameters) list.Add(mi);
+                }
+            }
+            s_Methods[(type, name)] = list;
+            return list;
+        }
+
+        internal static MethodInfo FindMethod(Type type, string name, object value)
+        {
+            MethodInfo zero = null, one = null;
+            foreach (var mi in MethodsNamed(type, name))
+            {
+                var ps = mi.GetParameters();
+                if (ps.Length == 0)
+                {
+                    if (zero == null) zero = mi;
+                }
+                else if (one == null)
+                {
+                    Type pt = ps[0].ParameterType;
+                    bool fits = value == null ? !pt.IsValueType || Nullable.GetUnderlyingType(pt) != null : pt.IsInstanceOfType(value);
+                    if (fits) one = mi;
+                }
+            }
+            return value != null ? one ?? zero : zero ?? one;
+        }
+
+        internal static object InvokeMethod(object target, MethodInfo m, object value)
+        {
+            try
+            {
+                return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { value } : null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Report(e.InnerException ?? e);
+                return null;
+            }
+        }
+
+        static void Report(Exception e)
+        {
+            if (CatchExceptions)
+            {
+                Debug.LogException(e);
+                return;
+            }
+            ExceptionDispatchInfo.Capture(e).Throw();
+        }
+
+        static void Call(Behaviour b, MethodInfo m)
+        {
+            if (m == null) return;
+            object r = InvokeMethod(b, m, null);
+            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.m_Destroyed) StartCoroutine(mb, e, null);
+        }
+
+        internal static void SendMessage(GameObject go, string methodName, object value, bool requireReceiver)
+        {
+            if (go == null || go.m_Destroyed || !go.activeInHierarchy) return;
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (c.m_Destroyed || !(c is MonoBehaviour)) continue;
+                MethodInfo m = FindMethod(c.GetType(), methodName, value);
+                if (m != null) Call((Behaviour)c, m, value);
+            }
+        }
+
+        static void Call(Behaviour b, MethodInfo m, object value)
+        {
+            object r = InvokeMethod(b, m, value);
+            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e, null);
+        }
+
+        static void Wake(Behaviour b)
+        {
+            Messages m = GetMessages(b.GetType());
+            if (!b.m_Awoken)
+            {
+                b.m_Awoken = true;
+                Call(b, m.Awake);
+            }
+            if (b.m_Enabled && !b.m_Live && !b.m_Destroyed && b.m_GameObject.activeInHierarchy) Enable(b, m);
+        }
+
+        static void Enable(Behaviour b, Messages m)
+        {
+            b.m_Live = true;
+            if (b is MonoBehaviour && !b.m_Started && !b.m_StartQueued)
+            {
+                b.m_StartQueued = true;
+                s_PendingStarts.Add(b);
+            }
+            if (m.HasUpdates) s_Updaters.Add(b);
+            Call(b, m.OnEnable);
+        }
+
+        static void Disable(Behaviour b)
+        {
+            b.m_Live = false;
+            Messages m = GetMessages(b.GetType());
+            if (m.HasUpdates) s_Updaters.Remove(b);
+            Call(b, m.OnDisable);
+        }
+
+        internal static void EnabledChanged(Behaviour b)
+        {
+            if (b.m_Destroyed || b.m_GameObject == null || !b.m_GameObject.activeInHierarchy) return;
+            if (b.m_Enabled) Wake(b);
+            else if (b.m_Live) Disable(b);
+        }
+
+        internal static void Activate(GameObject go)
+        {
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (!go.activeInHierarchy) return;
+                if (c is Behaviour b && !b.m_Destroyed && b.m_GameObject == go) Wake(b);
+            }
+            foreach (var child in go.m_Transform.m_Children.ToArray())
+            {
+                if (!go.activeInHierarchy) return;
+                if (child.m_Parent == go.m_Transform && child.m_GameObject.m_ActiveSelf && !child.m_GameObject.m_Destroyed) Activate(child.m_GameObject);
+            }
+        }
+
+        internal static void Deactivate(GameObject go)
+        {
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (c is MonoBehaviour mb) StopCoroutines(mb, co => true);
+                if (c is Behaviour b && b.m_Live) Disable(b);
+            }
+            foreach (var child in go.m_Transform.m_Children.ToArray())
+            {
+                if (child.m_GameObject.m_ActiveSelf) Deactivate(child.m_GameObject);
+            }
+        }
+
+        static void RunStarts()
+        {
+            if (s_PendingStarts.Count == 0) return;
+            var list = s_PendingStarts.ToArray();
+            s_PendingStarts.Clear();
+            foreach (var b in list)
+            {
+                b.m_StartQueued = false;
+                if (b.m_Destroyed || b.m_Started || !b.m_Live) continue;
+                b.m_Started = true;
+                Call(b, GetMessages(b.GetType()).Start);
+            }
+        }
+
+        static void CallUpdates(Func<Messages, MethodInfo> pick)
+        {
+            if (s_Updaters.Count == 0) return;
+            foreach (var b in s_Updaters.ToArray())
+            {
+                if (!b.m_Live || !b.m_Started || b.m_Destroyed) continue;
+                MethodInfo m = pick(GetMessages(b.GetType()));
+                if (m != null) InvokeMethod(b, m, null);
+            }
+        }
+
+        // ---- coroutines ----
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (routine == null)
+            {
+                Debug.LogError("Coroutine couldn't be started: the routine is null");
+                return null;
+            }
+            if (owner == null || owner.m_Destroyed || owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner?.m_GameObject?.m_Name ?? "null") + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            co.m_Stack.Add(routine);
+            s_Coroutines.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        static void Advance(Coroutine co)
+        {
+            co.m_HasTime = false;
+            co.m_EndOfFrame = false;
+            co.m_WaitFor = null;
+            while (!co.m_Done)
+            {
+                if (co.m_Stack.Count == 0)
+                {
+                    Finish(co);
+                    return;
+                }
+                IEnumerator top = co.m_Stack[co.m_Stack.Count - 1];
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    co.m_Done = true;
+                    Report(e);
+                    return;
+                }
+                if (co.m_Done) return;
+                if (!more)
+                {
+                    co.m_Stack.RemoveAt(co.m_Stack.Count - 1);
+                    continue;
+                }
+                object y = top.Current;
+                if (y is IEnumerator nested)
+                {
+                    co.m_Stack.Add(nested);
+                    continue;
+                }
+                if (y is Coroutine other)
+                {
+                    if (other.m_Done) continue;
+                    co.m_WaitFor = other;
+                }
+                else if (y is WaitForSeconds w)
+                {
+                    co.m_HasTime = true;
+                    co.m_ResumeTime = s_Time + w.m_Seconds;
+                }
+                else if (y is WaitForEndOfFrame)
+                {
+                    co.m_EndOfFrame = true;
+                }
+                co.m_YieldFrame = s_Frame;
+                co.m_YieldInEnd = s_InEndPhase;
+                return;
+            }
+        }
+
+        static void Finish(Coroutine co)
+        {
+            co.m_Done = true;
+            foreach (var other in s_Coroutines.ToArray())
+            {
+                if (!other.m_Done && other.m_WaitFor == co && other.m_YieldFrame < s_Frame) Advance(other);
+            }
+        }
+
+        static void RunCoroutines(bool endPhase)
+        {
+            if (s_Coroutines.Count == 0) return;
+            foreach (var co in s_Coroutines.ToArray())
+            {
+                if (co.m_Done) continue;
+                if (co.m_Owner == null || co.m_Owner.m_Destroyed)
+                {
+                    co.m_Done = true;
+                    continue;
+                }
+                if (co.m_EndOfFrame != endPhase) continue;
+                if (endPhase)
+                {
+                    if (co.m_YieldFrame == s_Frame && co.m_YieldInEnd) continue;
+                }
+                else if (co.m_YieldFrame >= s_Frame) continue;
+                if (co.m_WaitFor != null && !co.m_WaitFor.m_Done) continue;
+                if (co.m_HasTime && s_Time + Eps < co.m_ResumeTime) continue;
+                Advance(co);
+            }
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        {
+            foreach (var co in s_Coroutines)
+            {
+                if (!co.m_Done && co.m_Owner == (object)owner && match(co)) co.m_Done = true;
+            }
+        }
+
+        // ---- Invoke ----
+
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float repeat)
+        {
+            MethodInfo m = null;
+            foreach (var mi in MethodsNamed(owner.GetType(), name ?? ""))
+            {
+                if (mi.GetParameters().Length == 0)
+                {
+                    m = mi;
+                    break;
+                }
+            }
+            if (m == null)
+            {
+                Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called.");
+                return;
+            }
+            s_Invokes.Add(new InvokeEntry
+            {
+                Owner = owner, Name = name, Method = m, Due = s_Time + Math.Max(0f, time), Repeat = repeat, Frame = s_Frame
+            });
+        }
+
+        internal static void CancelInvokes(MonoBehaviour owner, string name)
+        {
+            foreach (var e in s_Invokes)
+            {
+                if (e.Owner == (object)owner && (name == null || e.Name == name)) e.Cancelled = true;
+            }
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string name)
+        {
+            foreach (var e in s_Invokes)
+            {
+                if (!e.Cancelled && e.Owner == (object)owner && (name == null || e.Name == name)) return true;
+            }
+            return false;
+        }
+
+        static void RunInvokes()
+        {
+            if (s_Invokes.Count == 0) return;
+            foreach (var e in s_Invokes.ToArray())
+            {
+                if (e.Cancelled) continue;
+                if (e.Owner.m_Destroyed)
+                {
+                    e.Cancelled = true;
+                    continue;
+                }
+                if (e.Frame >= s_Frame || s_Time + Eps < e.Due) continue;
+                if (e.Repeat > 0f) e.Due += e.Repeat;
+                else e.Cancelled = true;
+                InvokeMethod(e.Owner, e.Method, null);
+            }
+        }
+
+        // ---- Destroy ----
+
+        internal static void QueueDestroy(Object obj, float t)
+        {
+            if (obj == null) return;
+            if (obj is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                return;
+            }
+            s_Destroys.Add(new DestroyEntry { Obj = obj, Due = s_Time + Math.Max(0f, t) });
+        }
+
+        static void RunDestroys()
+        {
+            for (int guard = 0; guard < 100 && s_Destroys.Count > 0; guard++)
+            {
+                var due = s_Destroys.FindAll(d => s_Time + Eps >= d.Due);
+                if (due.Count == 0) return;
+                s_Destroys.RemoveAll(d => s_Time + Eps >= d.Due);
+                foreach (var d in due) DestroyNow(d.Obj);
+            }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj == null) return;
+            if (obj is GameObject go)
+            {
+                if (go.activeInHierarchy) Deactivate(go);
+                CallOnDestroy(go);
+                if (go.m_Destroyed) return;
+                Transform t = go.m_Transform;
+                if (t.m_Parent != null) t.m_Parent.m_Children.Remove(t);
+                else s_Roots.Remove(t);
+                t.m_Parent = null;
+                MarkDestroyed(go);
+            }
+            else if (obj is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            }
+            else if (obj is Component c)
+            {
+                if (c is Behaviour b)
+                {
+                    if (b is MonoBehaviour mb) StopCoroutines(mb, co => true);
+                    if (b.m_Live) Disable(b);
+                    if (b.m_Awoken && !b.m_Destroyed) Call(b, GetMessages(b.GetType()).OnDestroy);
+                }
+                if (c.m_Destroyed) return;
+                c.m_GameObject?.m_Components.Remove(c);
+                MarkComponentDestroyed(c);
+            }
+            else
+            {
+                obj.m_Destroyed = true;
+            }
+        }
+
+        static void CallOnDestroy(GameObject go)
+        {
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (c is Behaviour b && b.m_Awoken && !b.m_Destroyed)
+                {
+                    b.m_Awoken = false;
+                    Call(b, GetMessages(b.GetType()).OnDestroy);
+                }
+            }
+            foreach (var child in go.m_Transform.m_Children.ToArray()) CallOnDestroy(child.m_GameObject);
+        }
+
+        static void MarkDestroyed(GameObject go)
+        {
+            go.m_Destroyed = true;
+            foreach (var c in go.m_Components) MarkComponentDestroyed(c);
+            foreach (var child in go.m_Transform.m_Children) MarkDestroyed(child.m_GameObject);
+        }
+
+        static void MarkComponentDestroyed(Component c)
+        {
+            c.m_Destroyed = true;
+            if (c is Behaviour b)
+            {
+                if (b.m_Live)
+                {
+                    b.m_Live = false;
+                    s_Updaters.Remove(b);
+                }
+                if (b is MonoBehaviour mb)
+                {
+                    StopCoroutines(mb, co => true);
+                    CancelInvokes(mb, null);
+                }
+            }
+        }
+
+        // ---- Instantiate ----
+
+        internal static Object CloneUnder(Object original, Transform parent, bool worldPositionStays)
+        {
+            GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
+            if (src == null || parent == null) return Clone(original, null, null, parent);
+            Transform st = src.m_Transform;
+            if (worldPositionStays) return Clone(original, st.position, st.rotation, parent);
+            return CloneCore(original, src, st.m_LocalPosition, st.m_LocalRotation, parent, true);
+        }
+
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
+            if (src == null) return CloneAsset(original);
+            Transform st = src.m_Transform;
+            return CloneCore(original, src, position ?? st.position, rotation ?? st.rotation, parent, false);
+        }
+
+        static Object CloneCore(Object original, GameObject src, Vector3 pos, Quaternion rot, Transform parent, bool local)
+        {
+            var map = new Dictionary<Object, Object>();
+            var pairs = new List<(Component, Component)>();
+            GameObject root = CloneTree(src, map, pairs, true);
+            root.m_Name = src.m_Name + "(Clone)";
+            Transform rt = root.m_Transform;
+            rt.m_LocalScale = src.m_Transform.m_LocalScale;
+            foreach (var (from, to) in pairs) CopyFields(from, to, map);
+            if (parent != null && !parent.m_Destroyed)
+            {
+                Reparent(rt, parent);
+                if (local)
+                {
+                    rt.m_LocalPosition = pos;
+                    rt.m_LocalRotation = rot;
+                }
+                else
+                {
+                    rt.position = pos;
+                    rt.rotation = rot;
+                    Vector3 ps = parent.lossyScale, s = src.m_Transform.lossyScale;
+                    rt.m_LocalScale = new Vector3(ps.x == 0f ? s.x : s.x / ps.x, ps.y == 0f ? s.y : s.y / ps.y, ps.z == 0f ? s.z : s.z / ps.z);
+                }
+            }
+            else
+            {
+                rt.m_LocalPosition = pos;
+                rt.m_LocalRotation = rot;
+            }
+            root.m_Held = false;
+            if (root.activeInHierarchy) Activate(root);
+            return map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map, List<(Component, Component)> pairs, bool held)
+        {
+            var go = new GameObject(src.m_Name, src.m_Transform.GetType(), held);
+            go.m_ActiveSelf = src.m_ActiveSelf;
+            go.layer = src.layer;
+            go.tag = src.tag;
+            go.isStatic = src.isStatic;
+            map[src] = go;
+            map[src.m_Transform] = go.m_Transform;
+            pairs.Add((src.m_Transform, go.m_Transform));
+            foreach (var c in src.m_Components)
+            {
+                if (c.m_Destroyed || c is Transform) continue;
+                var nc = (Component)Create(c.GetType());
+                nc.m_GameObject = go;
+                go.m_Components.Add(nc);
+                map[c] = nc;
+                pairs.Add((c, nc));
+            }
+            foreach (var child in src.m_Transform.m_Children)
+            {
+                if (child.m_Destroyed) continue;
+                GameObject cg = CloneTree(child.m_GameObject, map, pairs, false);
+                Transform ct = cg.m_Transform;
+                Reparent(ct, go.m_Transform);
+                ct.m_LocalPosition = child.m_LocalPosition;
+                ct.m_LocalRotation = child.m_LocalRotation;
+                ct.m_LocalScale = child.m_LocalScale;
+            }
+            return go;
+        }
+
+        static Object CloneAsset(Object original)
+        {
+            var clone = (Object)Create(original.GetType());
+            var map = new Dictionary<Object, Object> { [original] = clone };
+            CopyFields(original, clone, map);
+            clone.m_Name = original.m_Name + "(Clone)";
+            clone.hideFlags = original.hideFlags;
+            return clone;
+        }
+
+        static bool IsEngineNamespace(Type t)
+        {
+            string ns = t.Namespace;
+            return ns != null && (ns.StartsWith("UnityEngine") || ns.StartsWith("DG"));
+        }
+
+        static bool IsUnityEvent(Type t)
+        {
+            for (Type b = t; b != null; b = b.BaseType)
+            {
+                if (b.Namespace == "UnityEngine.Events" && b.Name.StartsWith("UnityEvent")) return true;
+            }
+            return false;
+        }
+
+        static FieldPlan[] PlanFor(Type type)
+        {
+            if (s_Plans.TryGetValue(type, out var plan)) return plan;
+            var list = new List<FieldPlan>();
+            for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
+            {
+                bool engine = IsEngineNamespace(t);
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var p = new FieldPlan { Field = f, EngineRules = engine };
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) p.Skip = true;
+                    else if (IsUnityEvent(f.FieldType)) p.IsUnityEvent = true;
+                    else if (!engine)
+                    {
+                        bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+                            && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral && IsSerializableType(f.FieldType);
+                        p.Skip = !serialized;
+                    }
+                    list.Add(p);
+                }
+            }
+            plan = list.ToArray();
+            s_Plans[type] = plan;
+            return plan;
+        }
+
+        static bool IsSerializableType(Type t)
+        {
+            if (t.IsArray)
+            {
+                Type e = t.GetElementType();
+                return t.GetArrayRank() == 1 && !e.IsArray && !IsList(e) && IsSerializableType(e);
+            }
+            if (IsList(t))
+            {
+                Type e = t.GetGenericArguments()[0];
+                return !e.IsArray && !IsList(e) && IsSerializableType(e);
+            }
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;
+            if (typeof(Object).IsAssignableFrom(t)) return true;
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsPointer || t == typeof(object)) return false;
+            if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
+            if (t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return true;
+            return t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
+        {
+            if (from is Transform ft && to is Transform tt)
+            {
+                tt.m_LocalPosition = ft.m_LocalPosition;
+                tt.m_LocalRotation = ft.m_LocalRotation;
+                tt.m_LocalScale = ft.m_LocalScale;
+            }
+            if (from is Behaviour fb && to is Behaviour tb) tb.m_Enabled = fb.m_Enabled;
+            foreach (var p in PlanFor(from.GetType()))
+            {
+                if (p.Skip) continue;
+                if (p.IsUnityEvent)
+                {
+                    if (p.Field.GetValue(to) == null && !p.Field.FieldType.IsAbstract)
+                    {
+                        try
+                        {
+                            p.Field.SetValue(to, Activator.CreateInstance(p.Field.FieldType));
+                        }
+                        catch (MissingMethodException)
+                        {
+                        }
+                    }
+                    continue;
+                }
+                p.Field.SetValue(to, CopyValue(p.Field.GetValue(from), map, p.EngineRules, depth));
+            }
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map, bool engine, int depth)
+        {
+            if (v == null) return null;
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            Type t = v.GetType();
+            if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || v is Type) return v;
+            if (depth > 16) return v;
+            if (v is Array a)
+            {
+                if (a.Rank != 1) return a.Clone();
+                Array na = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map, engine, depth + 1), i);
+                return na;
+            }
+            if (t.IsGenericType)
+            {
+                Type def = t.GetGenericTypeDefinition();
+                if (def == typeof(List<>))
+                {
+                    var nl = (IList)Activator.CreateInstance(t);
+                    foreach (var item in (IList)v) nl.Add(CopyValue(item, map, engine, depth + 1));
+                    return nl;
+                }
+                if (engine && def == typeof(Dictionary<,>))
+                {
+                    var nd = (IDictionary)Activator.CreateInstance(t);
+                    foreach (DictionaryEntry de in (IDictionary)v) nd[de.Key] = CopyValue(de.Value, map, engine, depth + 1);
+                    return nd;
+                }
+                if (engine && (def == typeof(HashSet<>) || def == typeof(Queue<>) || def == typeof(Stack<>)))
+                {
+                    return Activator.CreateInstance(t, v);
+                }
+            }
+            if (t.IsValueType)
+            {
+                if (!NeedsDeep(t)) return v;
+                object copy = v;
+                CopyFields(v, copy, map, depth + 1);
+                return copy;
+            }
+            bool byValue = t.Namespace != null && t.Namespace.StartsWith("UnityEngine")
+                || !engine && IsSerializableType(t) && !(t.Namespace != null && t.Namespace.StartsWith("DG"));
+            if (!byValue || t.Assembly != typeof(Object).Assembly) return v;
+            object clone = Create(t);
+            CopyFields(v, clone, map, depth + 1);
+            return clone;
+        }
+
+        static bool NeedsDeep(Type t)
+        {
+            if (s_NeedsDeep.TryGetValue(t, out bool r)) return r;
+            s_NeedsDeep[t] = false;
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                Type ft = f.FieldType;
+                if (ft.IsPrimitive || ft.IsEnum || ft == typeof(string)) continue;
+                if (!ft.IsValueType || NeedsDeep(ft))
+                {
+                    r = true;
+                    break;
+                }
+            }
+            s_NeedsDeep[t] = r;
+            return r;
+        }
+    }
+
+    public static class Time
+    {
+        public static float time => (float)Engine.s_Time;
+        public static double timeAsDouble => Engine.s_Time;
+        public static float deltaTime => Engine.s_DeltaTime;
+        public static float unscaledTime => (float)Engine.s_UnscaledTime;
+        public static float unscaledDeltaTime => Engine.s_UnscaledDeltaTime;
+        public static float realtimeSinceStartup => (float)Engine.s_UnscaledTime;
+        public static float timeSinceLevelLoad => (float)Engine.s_Time;
+        public static float smoothDeltaTime => Engine.s_DeltaTime;
+        public static float fixedTime => (float)Engine.s_Time;
+        public static int frameCount => Engine.s_Frame;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float timeScale { get; set; } = 1f;
+    }
+
+    public static class Input
+    {
+        static Vector3 s_Position;
+        static bool s_HostDown;
+        static bool s_LastDown;
+        static bool s_PressLatched;
+        static bool s_ReleaseLatched;
+        static bool s_Held;
+        static bool s_Pressed;
+        static bool s_Released;
+
+        public static Vector3 mousePosition => s_Position;
+        public static int touchCount => 0;
+        public static bool touchSupported => false;
+        public static bool mousePresent => true;
+        public static bool multiTouchEnabled { get; set; }
+        public static bool anyKey => s_Held;
+        public static bool anyKeyDown => s_Pressed;
+
+        // Host hook (no Unity name): where the pointer is and whether the primary button is held.
+        public static void SetMouse(Vector3 position, bool down)
+        {
+            s_Position = position;
+            if (down && !s_HostDown) s_PressLatched = true;
+            if (!down && s_HostDown) s_ReleaseLatched = true;
+            s_HostDown = down;
+        }
+
+        internal static void BeginFrame()
+        {
+            s_Held = s_HostDown;
+            s_Pressed = s_PressLatched || (s_HostDown && !s_LastDown);
+            s_Released = s_ReleaseLatched || (!s_HostDown && s_LastDown && !s_Pressed);
+            s_PressLatched = false;
+            s_ReleaseLatched = false;
+            s_LastDown = s_HostDown;
+        }
+
+        internal static void ResetState()
+        {
+            s_Position = Vector3.zero;
+            s_HostDown = s_LastDown = s_PressLatched = s_ReleaseLatched = s_Held = s_Pressed = s_Released = false;
+        }
+
+        public static bool GetMouseButton(int button) => button == 0 && s_Held;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_Pressed;
+        public static bool GetMouseButtonUp(int button) => button == 0 && s_Released;
+        public static float GetAxis(string axisName) => 0f;
+        public static float GetAxisRaw(string axisName) => 0f;
+        public static bool GetButton(string buttonName) => false;
+        public static bool GetButtonDown(string buttonName) => false;
+        public static bool GetButtonUp(string buttonName) => false;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        public static float dpi => 440f;
+        public static bool fullScreen { get; set; } = true;
+        public static int sleepTimeout { get; set; } = -1;
+
+        public static void SetResolution(int w, int h, bool fullscreen)
+        {
+            width = w;
+            height = h;
+            fullScreen = fullscreen;
+        }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+}
