@@ -191,9 +191,12 @@ namespace UnityEngine
             CatchExceptions = true;
             try
             {
-                foreach (var t in s_Roots.ToArray())
+                for (int pass = 0; pass < 10 && s_Roots.Count > 0; pass++)
                 {
-                    if (!ReferenceEquals(t, null) && t.m_GameObject != null) DestroyNow(t.m_GameObject);
+                    foreach (var t in s_Roots.ToArray())
+                    {
+                        if (!ReferenceEquals(t, null) && t.m_GameObject != null) DestroyNow(t.m_GameObject);
+                    }
                 }
             }
             finally
@@ -449,11 +452,11 @@ namespace UnityEngine
         {
             try
             {
-                return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { value } : null);
+                return m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 1 ? new[] { value } : null, null);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e) when (CatchExceptions)
             {
-                Report(e.InnerException ?? e);
+                Debug.LogException(e);
                 return null;
             }
         }
@@ -593,7 +596,7 @@ namespace UnityEngine
             }
             if (owner == null || owner.m_Destroyed || owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner?.m_GameObject?.m_Name ?? "null") + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + (owner?.m_GameObject?.m_Name ?? "null") + "' is inactive!");
                 return null;
             }
             var co = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
