@@ -1,4 +1,4 @@
-// Stand-in for the ad network, the in-app store and the leaderboard: a video is always ready, nothing is bought, scores are only printed.
+// Stand-in for the ad network, the in-app store and the leaderboard: a video is ready (a test may say it is not), nothing is bought, scores are only printed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +15,8 @@ public class Monetization_System : MonoBehaviour
     public float videoLength = 1f;
     /// <summary>Set by a test: the next videos fail and raise OnRewardFail instead of OnReward.</summary>
     public bool rewardFails;
+    /// <summary>Set by a test: no video is loaded, so Is_RewardReady answers false.</summary>
+    public bool rewardReady = true;
 
     public List<string> calls = new List<string>();
 
@@ -25,7 +27,7 @@ public class Monetization_System : MonoBehaviour
 
     public bool Is_RewardReady()
     {
-        return true;
+        return rewardReady;
     }
 
     /// <summary>

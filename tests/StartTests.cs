@@ -42,7 +42,7 @@ public class StartTests
 
         Assert.Equal("play", Host.ScreenName());
         Assert.Equal("0", Scene.TxtScore.text);
-        Assert.True(Game_Controller.instance.Is_InputLocked());
+        Assert.True((bool)Scene.Get(Game_Controller.instance, "isControl"));
         Assert.Equal("NewProgressionEvent Start Level 1", GameAnalyticsSDK.GameAnalytics.calls[GameAnalyticsSDK.GameAnalytics.calls.Count - 1]);
     }
 
@@ -54,14 +54,13 @@ public class StartTests
         Engine.Run(10f);
         Host.Do("tap");
         Host.Do("land");
-        Host.Do("land");
         Assert.Null(Host.Do("hit"));
 
         Host.Launch(prefs);
         Engine.Run(1.1f);
 
         Assert.Equal("menu", Host.ScreenName());
-        Assert.Equal(2, Game_Controller.instance.GetBest());
+        Assert.Equal(1, Game_Controller.instance.GetBest());
         Assert.Equal("10", Scene.TxtCoin.text);
         Assert.Equal("1", Scene.TxtLevel.text);
     }

@@ -770,6 +770,7 @@ namespace DeepJump
             Remove_ActiveObjects();
             Reset_VisibleFloors(countMaxPlatformPerfect);
             Player.instance.StopJumpAtNext();
+            StartCoroutine(Generate_CoinsPerfect());
         }
 
         /// <summary>

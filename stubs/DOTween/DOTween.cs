@@ -9,21 +9,15 @@ namespace DG.Tweening
 {
     public static class DOTween
     {
-        static readonly List<Tween> tweens = new List<Tween>();
+        static readonly List<Tween> tweens = new();
         static DOTweenRunner runner;
         internal static int shakeSeed;
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            float start = 0f;
-            return Add(new Tweener(null, duration, () => start = getter(), (e, n) => setter(start + (endValue - start) * (e + n))));
-        }
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
+            ShortcutExtensions.Float(null, () => getter(), v => setter(v), endValue, duration);
 
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            Color start = default(Color);
-            return Add(new Tweener(null, duration, () => start = getter(), (e, n) => setter(Lerp.Of(start, endValue, e + n))));
-        }
+        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
+            ShortcutExtensions.Col(null, () => getter(), v => setter(v), endValue, duration);
 
         // Kills the tweens whose target or id is the given object; returns how many.
         public static int Kill(object targetOrId, bool complete = false) => KillWhere(targetOrId, true, complete);
@@ -61,20 +55,16 @@ namespace DG.Tweening
         {
             if (!ReferenceEquals(from, runner)) return;
             Exception error = null;
-            foreach (var t in tweens.ToArray())
-            {
-                if (t.active) Guard(t, () => t.Update(dt), ref error);
-            }
+            foreach (var t in tweens.ToArray()) if (t.active) Guard(t, () => t.Update(dt), ref error);
             tweens.RemoveAll(t => !t.active);
             Rethrow(error);
         }
 
-        // A failing tween is killed and the others go on. As in DOTween's safe mode a tween whose
-        // object has gone is dropped silently; any other error is passed on once the update is done.
+        // A failing tween is killed and the others go on; the first error is passed on once the update
+        // is done (a tween whose target has gone is dropped silently before it can fail).
         static void Guard(Tween t, Action step, ref Exception error)
         {
             try { step(); }
-            catch (MissingReferenceException) { t.active = false; }
             catch (Exception ex)
             {
                 t.active = false;

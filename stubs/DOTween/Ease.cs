@@ -6,9 +6,7 @@ namespace DG.Tweening
     public enum Ease
     {
         Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
+        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack
     }
 
     // Robert Penner's easing equations; time and duration in seconds (the elastic period is in seconds).
@@ -38,19 +36,8 @@ namespace DG.Tweening
                 case Ease.InQuint: return In(t, 5);
                 case Ease.OutQuint: return Out(t, 5);
                 case Ease.InOutQuint: return InOut(t, 5);
-                case Ease.InExpo: return t <= 0 ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-                case Ease.OutExpo: return t >= 1 ? 1f : (float)(1 - Math.Pow(2, -10 * t));
-                case Ease.InOutExpo:
-                    if (t <= 0) return 0f;
-                    if (t >= 1) return 1f;
-                    return (float)(t < 0.5 ? Math.Pow(2, 20 * t - 10) / 2 : (2 - Math.Pow(2, -20 * t + 10)) / 2);
-                case Ease.InCirc: return (float)(1 - Math.Sqrt(Math.Max(0, 1 - t * t)));
-                case Ease.OutCirc: return (float)Math.Sqrt(Math.Max(0, 1 - (t - 1) * (t - 1)));
-                case Ease.InOutCirc:
-                    return (float)(t < 0.5 ? (1 - Math.Sqrt(Math.Max(0, 1 - 4 * t * t))) / 2
-                        : (Math.Sqrt(Math.Max(0, 1 - (2 * t - 2) * (2 * t - 2))) + 1) / 2);
-                case Ease.InElastic: return Elastic(ease, time, duration, overshoot, period);
-                case Ease.OutElastic: return Elastic(ease, time, duration, overshoot, period);
+                case Ease.InElastic:
+                case Ease.OutElastic:
                 case Ease.InOutElastic: return Elastic(ease, time, duration, overshoot, period);
                 case Ease.InBack: return (float)(t * t * ((overshoot + 1) * t - overshoot));
                 case Ease.OutBack:
@@ -65,9 +52,6 @@ namespace DG.Tweening
                         u -= 2;
                         return (float)(0.5 * (u * u * ((s + 1) * u + s) + 2));
                     }
-                case Ease.InBounce: return 1f - Bounce(1 - t);
-                case Ease.OutBounce: return Bounce(t);
-                case Ease.InOutBounce: return t < 0.5 ? (1f - Bounce(1 - 2 * t)) / 2f : (1f + Bounce(2 * t - 1)) / 2f;
                 default: return Out(t, 2); // OutQuad, also for Unset
             }
         }
@@ -75,16 +59,6 @@ namespace DG.Tweening
         static float In(double t, int n) => (float)Math.Pow(t, n);
         static float Out(double t, int n) => (float)(1 - Math.Pow(1 - t, n));
         static float InOut(double t, int n) => (float)(t < 0.5 ? Math.Pow(2, n - 1) * Math.Pow(t, n) : 1 - Math.Pow(2 - 2 * t, n) / 2);
-
-        static float Bounce(double t)
-        {
-            const double n = 7.5625, d = 2.75;
-            if (t < 1 / d) return (float)(n * t * t);
-            if (t < 2 / d) { t -= 1.5 / d; return (float)(n * t * t + 0.75); }
-            if (t < 2.5 / d) { t -= 2.25 / d; return (float)(n * t * t + 0.9375); }
-            t -= 2.625 / d;
-            return (float)(n * t * t + 0.984375);
-        }
 
         // Amplitude below 1 is raised to 1; a period of 0 means 0.3 of the duration (0.45 for InOut).
         static float Elastic(Ease ease, double time, double d, double a, double p)

@@ -9,16 +9,13 @@ namespace DG.Tweening
     {
         // Transform
         public static Tweener DOMove(this Transform t, Vector3 end, float duration) => Vec3(t, () => t.position, v => t.position = v, end, duration);
-        public static Tweener DOMoveX(this Transform t, float end, float duration) => Float(t, () => t.position.x, x => { var p = t.position; p.x = x; t.position = p; }, end, duration);
         public static Tweener DOMoveY(this Transform t, float end, float duration) => Float(t, () => t.position.y, y => { var p = t.position; p.y = y; t.position = p; }, end, duration);
-        public static Tweener DOMoveZ(this Transform t, float end, float duration) => Float(t, () => t.position.z, z => { var p = t.position; p.z = z; t.position = p; }, end, duration);
         public static Tweener DOLocalMove(this Transform t, Vector3 end, float duration) => Vec3(t, () => t.localPosition, v => t.localPosition = v, end, duration);
         public static Tweener DOLocalMoveX(this Transform t, float end, float duration) => Float(t, () => t.localPosition.x, x => { var p = t.localPosition; p.x = x; t.localPosition = p; }, end, duration);
         public static Tweener DOLocalMoveY(this Transform t, float end, float duration) => Float(t, () => t.localPosition.y, y => { var p = t.localPosition; p.y = y; t.localPosition = p; }, end, duration);
         public static Tweener DOLocalMoveZ(this Transform t, float end, float duration) => Float(t, () => t.localPosition.z, z => { var p = t.localPosition; p.z = z; t.localPosition = p; }, end, duration);
         public static Tweener DOScale(this Transform t, float end, float duration) => t.DOScale(new Vector3(end, end, end), duration);
         public static Tweener DOScale(this Transform t, Vector3 end, float duration) => Vec3(t, () => t.localScale, v => t.localScale = v, end, duration);
-        public static Tweener DOScaleX(this Transform t, float end, float duration) => Float(t, () => t.localScale.x, x => { var s = t.localScale; s.x = x; t.localScale = s; }, end, duration);
         public static Tweener DOScaleY(this Transform t, float end, float duration) => Float(t, () => t.localScale.y, y => { var s = t.localScale; s.y = y; t.localScale = s; }, end, duration);
         public static Tweener DOScaleZ(this Transform t, float end, float duration) => Float(t, () => t.localScale.z, z => { var s = t.localScale; s.z = z; t.localScale = s; }, end, duration);
         public static Tweener DORotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast) => Rotate(t, false, end, duration, mode);
@@ -30,7 +27,7 @@ namespace DG.Tweening
             Quaternion q0 = Quaternion.identity;
             float el = Mathf.Clamp01(elasticity);
             int vib = Math.Max(1, vibrato);
-            return Add(t, duration, () => q0 = t.localRotation, (e, n) =>
+            return Add(t, duration, () => q0 = t.localRotation, e =>
             {
                 float s = e >= 1f ? 0f : (float)Math.Sin(e * vib * Math.PI) * (1f - e);
                 if (s < 0f) s *= el;
@@ -52,7 +49,7 @@ namespace DG.Tweening
                 keys[i] = new Vector3(strength.x * r(), strength.y * r(), strength.z * r());
             }
             Vector3 s0 = Vector3.zero;
-            return Add(t, duration, () => s0 = t.localScale, (e, n) =>
+            return Add(t, duration, () => s0 = t.localScale, e =>
             {
                 float k = Mathf.Clamp01(e) * count;
                 int i = Math.Min(count - 1, (int)k);
@@ -64,9 +61,9 @@ namespace DG.Tweening
         public static Tweener DOBlendableLocalMoveBy(this Transform t, Vector3 by, float duration)
         {
             Vector3 done = Vector3.zero;
-            return Add(t, duration, () => done = Vector3.zero, (e, n) =>
+            return Add(t, duration, () => done = Vector3.zero, e =>
             {
-                Vector3 want = by * (e + n);
+                Vector3 want = by * e;
                 t.localPosition = t.localPosition + (want - done);
                 done = want;
             });
@@ -75,9 +72,9 @@ namespace DG.Tweening
         public static Tweener DOBlendableLocalRotateBy(this Transform t, Vector3 by, float duration, RotateMode mode = RotateMode.Fast)
         {
             Vector3 done = Vector3.zero;
-            return Add(t, duration, () => done = Vector3.zero, (e, n) =>
+            return Add(t, duration, () => done = Vector3.zero, e =>
             {
-                Vector3 want = by * (e + n);
+                Vector3 want = by * e;
                 Quaternion step = Quaternion.Euler(want) * Quaternion.Inverse(Quaternion.Euler(done));
                 t.localRotation = mode == RotateMode.LocalAxisAdd ? t.localRotation * step : step * t.localRotation;
                 done = want;
@@ -86,86 +83,59 @@ namespace DG.Tweening
 
         // RectTransform
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 end, float duration) => Vec2(t, () => t.anchoredPosition, v => t.anchoredPosition = v, end, duration);
-        public static Tweener DOAnchorPosX(this RectTransform t, float end, float duration) => Float(t, () => t.anchoredPosition.x, x => { var p = t.anchoredPosition; p.x = x; t.anchoredPosition = p; }, end, duration);
         public static Tweener DOAnchorPosY(this RectTransform t, float end, float duration) => Float(t, () => t.anchoredPosition.y, y => { var p = t.anchoredPosition; p.y = y; t.anchoredPosition = p; }, end, duration);
 
-        // UI and renderers
+        // UI, renderers, light, audio
         public static Tweener DOFade(this CanvasGroup g, float end, float duration) => Float(g, () => g.alpha, a => g.alpha = a, end, duration);
         public static Tweener DOFade(this Graphic g, float end, float duration) => Float(g, () => g.color.a, a => { var c = g.color; c.a = a; g.color = c; }, end, duration);
-        public static Tweener DOColor(this Graphic g, Color end, float duration) => Col(g, () => g.color, c => g.color = c, end, duration);
         public static Tweener DOFillAmount(this Image i, float end, float duration) => Float(i, () => i.fillAmount, f => i.fillAmount = f, Mathf.Clamp01(end), duration);
-        public static Tweener DOFade(this SpriteRenderer r, float end, float duration) => Float(r, () => r.color.a, a => { var c = r.color; c.a = a; r.color = c; }, end, duration);
         public static Tweener DOColor(this SpriteRenderer r, Color end, float duration) => Col(r, () => r.color, c => r.color = c, end, duration);
         public static Tweener DOIntensity(this Light l, float end, float duration) => Float(l, () => l.intensity, v => l.intensity = v, end, duration);
-        public static Tweener DOColor(this Light l, Color end, float duration) => Col(l, () => l.color, c => l.color = c, end, duration);
         public static Tweener DOFade(this AudioSource s, float end, float duration) => Float(s, () => s.volume, v => s.volume = v, Mathf.Clamp01(end), duration);
-
-        // Material
-        public static Tweener DOFade(this Material m, float end, float duration) => m.DOFade(end, "_Color", duration);
         public static Tweener DOFade(this Material m, float end, string property, float duration) => Float(m, () => m.GetColor(property).a, a => { var c = m.GetColor(property); c.a = a; m.SetColor(property, c); }, end, duration);
-        public static Tweener DOColor(this Material m, Color end, float duration) => m.DOColor(end, "_Color", duration);
-        public static Tweener DOColor(this Material m, Color end, string property, float duration) => Col(m, () => m.GetColor(property), c => m.SetColor(property, c), end, duration);
 
         // Kill the tweens whose target is this object; returns how many.
         public static int DOKill(this Component target, bool complete = false) => DOTween.KillWhere(target, false, complete);
         public static int DOKill(this Material target, bool complete = false) => DOTween.KillWhere(target, false, complete);
 
-        static Tweener Add(object target, float duration, Action startup, Action<float, int> apply) => DOTween.Add(new Tweener(target, duration, startup, apply));
+        static Tweener Add(object target, float duration, Action startup, Action<float> apply) => DOTween.Add(new Tweener(target, duration, startup, apply));
 
-        static Tweener Float(object target, Func<float> get, Action<float> set, float end, float duration)
+        // A tween from the value read at its start to the end value.
+        static Tweener From<T>(object target, Func<T> get, Action<T> set, Func<T, T, float, T> lerp, T end, float duration)
         {
-            float start = 0f;
-            return Add(target, duration, () => start = get(), (e, n) => set(Lerp.Of(start, end, e + n)));
+            T start = default;
+            return Add(target, duration, () => start = get(), e => set(lerp(start, end, e)));
         }
 
-        static Tweener Vec3(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
-        {
-            Vector3 start = Vector3.zero;
-            return Add(target, duration, () => start = get(), (e, n) => set(Lerp.Of(start, end, e + n)));
-        }
+        internal static Tweener Float(object target, Func<float> get, Action<float> set, float end, float duration) => From(target, get, set, Lerp.Of, end, duration);
+        internal static Tweener Col(object target, Func<Color> get, Action<Color> set, Color end, float duration) => From(target, get, set, Lerp.Of, end, duration);
+        static Tweener Vec3(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) => From(target, get, set, Lerp.Of, end, duration);
+        static Tweener Vec2(object target, Func<Vector2> get, Action<Vector2> set, Vector2 end, float duration) => From(target, get, set, Lerp.Of, end, duration);
 
-        static Tweener Col(object target, Func<Color> get, Action<Color> set, Color end, float duration)
-        {
-            Color start = default(Color);
-            return Add(target, duration, () => start = get(), (e, n) => set(Lerp.Of(start, end, e + n)));
-        }
-
-        static Tweener Vec2(object target, Func<Vector2> get, Action<Vector2> set, Vector2 end, float duration)
-        {
-            Vector2 start = Vector2.zero;
-            return Add(target, duration, () => start = get(), (e, n) => set(Lerp.Of(start, end, e + n)));
-        }
-
-        // Fast: per axis the short way round; FastBeyond360: straight from the start angles; the Add modes add to the start rotation.
+        // Fast: each axis the short way round from the start angles; LocalAxisAdd adds the rotation in local axes.
         static Tweener Rotate(Transform t, bool local, Vector3 end, float duration, RotateMode mode)
         {
             Vector3 e0 = Vector3.zero, diff = Vector3.zero;
             Quaternion q0 = Quaternion.identity;
-            Action startup = () =>
+            return Add(t, duration, () =>
             {
-                if (mode == RotateMode.Fast || mode == RotateMode.FastBeyond360)
+                if (mode == RotateMode.LocalAxisAdd)
                 {
-                    e0 = local ? t.localEulerAngles : t.eulerAngles;
-                    diff = end - e0;
-                    if (mode == RotateMode.Fast) diff = new Vector3(Short(diff.x), Short(diff.y), Short(diff.z));
+                    q0 = local ? t.localRotation : t.rotation;
+                    return;
                 }
-                else q0 = local && mode == RotateMode.LocalAxisAdd ? t.localRotation : t.rotation;
-            };
-            return Add(t, duration, startup, (e, n) =>
+                e0 = local ? t.localEulerAngles : t.eulerAngles;
+                diff = end - e0;
+                diff = new Vector3(Short(diff.x), Short(diff.y), Short(diff.z));
+            }, k =>
             {
-                float k = e + n;
-                switch (mode)
+                if (mode == RotateMode.LocalAxisAdd)
                 {
-                    case RotateMode.WorldAxisAdd: t.rotation = Quaternion.Euler(end * k) * q0; break;
-                    case RotateMode.LocalAxisAdd:
-                        if (local) t.localRotation = q0 * Quaternion.Euler(end * k);
-                        else t.rotation = q0 * Quaternion.Euler(end * k);
-                        break;
-                    default:
-                        if (local) t.localEulerAngles = e0 + diff * k;
-                        else t.eulerAngles = e0 + diff * k;
-                        break;
+                    if (local) t.localRotation = q0 * Quaternion.Euler(end * k);
+                    else t.rotation = q0 * Quaternion.Euler(end * k);
                 }
+                else if (local) t.localEulerAngles = e0 + diff * k;
+                else t.eulerAngles = e0 + diff * k;
             });
         }
 

@@ -12,9 +12,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public abstract class Tween
     {
@@ -27,20 +27,16 @@ namespace DG.Tweening
         internal AnimationCurve curve;
         internal TweenCallback onUpdate, onStepComplete, onComplete;
         internal bool active = true, started;
+        readonly Action startup; // reads the start values, once, when the tween starts after its delay
+        readonly Action<float> apply; // sets the value for an eased progress
 
-        internal Tween(object target, float duration)
+        internal Tween(object target, float duration, Action startup, Action<float> apply)
         {
             this.target = target;
             this.duration = duration;
+            this.startup = startup;
+            this.apply = apply;
         }
-
-        // Reads the start values; called once, when the tween starts after its delay.
-        internal abstract void Startup();
-
-        // Sets the value for an eased progress; loopOffset counts the finished loops of an Incremental tween.
-        internal abstract void Apply(float eased, int loopOffset);
-
-        public bool IsActive() => active;
 
         public void Kill(bool complete = false)
         {
@@ -91,7 +87,7 @@ namespace DG.Tweening
             if (TargetGone()) { active = false; return false; }
             started = true;
             delayLeft = 0f;
-            Startup();
+            startup?.Invoke();
             return true;
         }
 
@@ -115,7 +111,7 @@ namespace DG.Tweening
             }
             if (loopType == LoopType.Yoyo && loop % 2 == 1) pos = 1f - pos;
             float eased = curve != null ? curve.Evaluate(pos) : EaseMath.Evaluate(ease, pos * duration, duration, overshoot, period);
-            Apply(eased, loopType == LoopType.Incremental ? loop : 0);
+            apply(eased);
             onUpdate?.Invoke();
             if (duration <= 0f) doneLoops = loops > 0 ? loops : doneLoops;
             else doneLoops = Ended ? loops : LoopAt(elapsed);
@@ -130,86 +126,35 @@ namespace DG.Tweening
 
     public class Tweener : Tween
     {
-        readonly Action startup;
-        readonly Action<float, int> apply;
-
-        internal Tweener(object target, float duration, Action startup, Action<float, int> apply) : base(target, duration)
-        {
-            this.startup = startup;
-            this.apply = apply;
-        }
-
-        internal override void Startup() => startup?.Invoke();
-
-        internal override void Apply(float eased, int loopOffset) => apply(eased, loopOffset);
+        internal Tweener(object target, float duration, Action startup, Action<float> apply) : base(target, duration, startup, apply) { }
     }
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        // Each setting is ignored on a null tween and returns the tween for chaining.
+        static T With<T>(T t, Action<T> set) where T : Tween
         {
-            if (t != null) { t.ease = ease; t.curve = null; }
+            if (t != null) set(t);
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease, float overshootOrAmplitude) where T : Tween
-        {
-            if (t != null) { t.ease = ease; t.curve = null; t.overshoot = overshootOrAmplitude; }
-            return t;
-        }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => With(t, x => { x.ease = ease; x.curve = null; });
+        public static T SetEase<T>(this T t, Ease ease, float overshootOrAmplitude) where T : Tween =>
+            With(t.SetEase(ease), x => x.overshoot = overshootOrAmplitude);
+        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween =>
+            With(t.SetEase(ease, amplitude), x => x.period = period);
+        public static T SetEase<T>(this T t, AnimationCurve curve) where T : Tween => With(t, x => x.curve = curve);
 
-        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween => With(t, x =>
         {
-            if (t != null) { t.ease = ease; t.curve = null; t.overshoot = amplitude; t.period = period; }
-            return t;
-        }
+            if (!x.started) { x.loops = loops < 0 ? -1 : Math.Max(1, loops); x.loopType = loopType; }
+        });
 
-        public static T SetEase<T>(this T t, AnimationCurve curve) where T : Tween
-        {
-            if (t != null) t.curve = curve;
-            return t;
-        }
-
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
-        {
-            if (t != null && !t.started) { t.loops = loops < 0 ? -1 : Math.Max(1, loops); t.loopType = loopType; }
-            return t;
-        }
-
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t != null && !t.started) t.delayLeft = Math.Max(0f, delay);
-            return t;
-        }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null) t.target = target;
-            return t;
-        }
-
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            if (t != null) t.id = id;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onUpdate = action;
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onStepComplete = action;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onComplete = action;
-            return t;
-        }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween => With(t, x => { if (!x.started) x.delayLeft = Math.Max(0f, delay); });
+        public static T SetTarget<T>(this T t, object target) where T : Tween => With(t, x => x.target = target);
+        public static T SetId<T>(this T t, object id) where T : Tween => With(t, x => x.id = id);
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween => With(t, x => x.onUpdate = action);
+        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween => With(t, x => x.onStepComplete = action);
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween => With(t, x => x.onComplete = action);
     }
 }

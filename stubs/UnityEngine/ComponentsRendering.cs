@@ -39,7 +39,6 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default(Color);
@@ -49,9 +48,6 @@ namespace UnityEngine
         public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
         public void SetTextureScale(string name, Vector2 value) => scales[name] = value;
         public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out Vector2 s) ? s : new Vector2(1f, 1f);
-
-        public bool HasProperty(string name) =>
-            colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name) || scales.ContainsKey(name);
     }
 
     public class Texture : Object
@@ -74,12 +70,7 @@ namespace UnityEngine
     {
         Sprite() { }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; } // in pixels, as Unity reports it
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { name = "", texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = "" };
     }
 
     public class Renderer : Component
@@ -114,17 +105,11 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
-        public void Clear() { } // no trail points are kept
-    }
+    public class TrailRenderer : Renderer { }
 
     public class Projector : Behaviour
     {
         public float orthographicSize { get; set; } = 2f;
-        public Material material { get; set; }
     }
 
     public class TextMesh : Component
@@ -132,14 +117,11 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public float characterSize { get; set; } = 1f;
-        public int fontSize { get; set; }
     }
 
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
-        public float range { get; set; } = 10f;
     }
 
     // Points are mapped by a plain projection from the camera's world position and rotation (scale
@@ -149,8 +131,6 @@ namespace UnityEngine
     {
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float aspect => (float)Screen.width / Screen.height;

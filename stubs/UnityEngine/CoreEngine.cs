@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's engine, written for this project: the frame loop and lifecycle (Engine, the
-// host's hooks), coroutines and yield instructions, Invoke, Destroy, Instantiate, Time, Input, Screen.
+// host's hooks), coroutines, Invoke, Destroy, Instantiate, Time, Input, Screen.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,14 +16,10 @@ namespace UnityEngine
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
         internal string m_MethodName;
-        internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
-        internal bool m_Done;
+        internal readonly List<IEnumerator> m_Stack = new();
+        internal bool m_Done, m_HasTime;
         internal int m_YieldFrame = -1;
-        internal bool m_YieldInEnd;
-        internal bool m_HasTime;
         internal double m_ResumeTime;
-        internal bool m_Realtime;
-        internal bool m_EndOfFrame;
         internal Coroutine m_WaitFor;
 
         internal Coroutine() { }
@@ -35,112 +31,43 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_Until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Engine.s_UnscaledTime + waitTime;
-                if (Engine.s_UnscaledTime + 1e-6 < m_Until) return true;
-                m_Until = -1;
-                return false;
-            }
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
-    }
-
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message) { }
     }
 
     public static class Engine
     {
         const double Eps = 1e-6;
 
-        sealed class Messages
-        {
-            public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
-            public bool HasUpdates;
-        }
-
         sealed class InvokeEntry
         {
             public MonoBehaviour Owner;
-            public string Name;
             public MethodInfo Method;
             public double Due;
-            public float Repeat;
             public int Frame;
             public bool Cancelled;
-        }
-
-        sealed class DestroyEntry
-        {
-            public Object Obj;
-            public double Due;
         }
 
         sealed class FieldPlan
         {
             public FieldInfo Field;
-            public bool EngineRules;
-            public bool Skip;
-            public bool IsUnityEvent;
+            public bool EngineRules, Skip, IsUnityEvent;
         }
 
-        internal static readonly List<Transform> s_Roots = new List<Transform>();
-        static readonly List<Behaviour> s_Updaters = new List<Behaviour>();
-        static readonly List<Behaviour> s_PendingStarts = new List<Behaviour>();
-        static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-        static readonly List<DestroyEntry> s_Destroys = new List<DestroyEntry>();
-        static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
-        static readonly Dictionary<(Type, string), List<MethodInfo>> s_Methods = new Dictionary<(Type, string), List<MethodInfo>>();
-        static readonly Dictionary<Type, FieldPlan[]> s_Plans = new Dictionary<Type, FieldPlan[]>();
-        static readonly Dictionary<Type, bool> s_NeedsDeep = new Dictionary<Type, bool>();
+        static readonly List<Transform> s_Roots = new();
+        static readonly List<Behaviour> s_Updaters = new();
+        static readonly List<Behaviour> s_PendingStarts = new();
+        static readonly List<Coroutine> s_Coroutines = new();
+        static readonly List<InvokeEntry> s_Invokes = new();
+        static readonly List<(Object Obj, double Due)> s_Destroys = new();
+        static readonly Dictionary<(Type, string), List<MethodInfo>> s_Methods = new();
+        static readonly Dictionary<Type, FieldPlan[]> s_Plans = new();
+        static readonly Dictionary<Type, bool> s_NeedsDeep = new();
 
         internal static double s_Time;
-        internal static double s_UnscaledTime;
         internal static float s_DeltaTime;
-        internal static float s_UnscaledDeltaTime;
         internal static int s_Frame;
-        internal static bool s_InEndPhase;
 
         // Host hooks (no Unity name).
         public static bool CatchExceptions;
@@ -150,36 +77,23 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            const float dt = 1f / 60f;
             int frames = (int)Math.Ceiling(seconds * 60.0 - 1e-4);
-            for (int i = 0; i < frames; i++) Step(dt);
+            for (int i = 0; i < frames; i++) Step(1f / 60f);
         }
 
         public static void Step(float dt)
         {
             if (dt < 0f) dt = 0f;
             s_Frame++;
-            s_UnscaledDeltaTime = dt;
-            s_UnscaledTime += dt;
-            s_DeltaTime = dt * Time.timeScale;
-            s_Time += s_DeltaTime;
+            s_DeltaTime = dt;
+            s_Time += dt;
             Input.BeginFrame();
-
             RunStarts();
-            CallUpdates(m => m.FixedUpdate);
-            CallUpdates(m => m.Update);
-            RunCoroutines(false);
+            CallUpdates("FixedUpdate");
+            CallUpdates("Update");
+            RunCoroutines();
             RunInvokes();
-            CallUpdates(m => m.LateUpdate);
-            s_InEndPhase = true;
-            try
-            {
-                RunCoroutines(true);
-            }
-            finally
-            {
-                s_InEndPhase = false;
-            }
+            CallUpdates("LateUpdate");
             RunDestroys();
             s_Coroutines.RemoveAll(c => c.m_Done);
             s_Invokes.RemoveAll(e => e.Cancelled);
@@ -192,12 +106,8 @@ namespace UnityEngine
             try
             {
                 for (int pass = 0; pass < 10 && s_Roots.Count > 0; pass++)
-                {
                     foreach (var t in s_Roots.ToArray())
-                    {
                         if (!ReferenceEquals(t, null) && t.m_GameObject != null) DestroyNow(t.m_GameObject);
-                    }
-                }
             }
             finally
             {
@@ -210,14 +120,9 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_Destroys.Clear();
             s_Time = 0;
-            s_UnscaledTime = 0;
             s_DeltaTime = 0f;
-            s_UnscaledDeltaTime = 0f;
             s_Frame = 0;
-            Time.timeScale = 1f;
-            Time.fixedDeltaTime = 0.02f;
             Input.ResetState();
-            Screen.SetResolution(1080, 1920, true);
             LayerMask.ResetNames();
             PlayerPrefs.ResetMemory();
             Physics.gravity = new Vector3(0f, -9.81f, 0f);
@@ -275,13 +180,6 @@ namespace UnityEngine
                 if (type == typeof(RectTransform) && !(go.m_Transform is RectTransform)) ReplaceTransform(go, type);
                 return go.m_Transform;
             }
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                {
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
-                }
-            }
             var c = (Component)Create(type);
             c.m_GameObject = go;
             go.m_Components.Add(c);
@@ -312,7 +210,8 @@ namespace UnityEngine
             go.m_Transform = t;
         }
 
-        internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive)
+        // Active objects, depth first in hierarchy order.
+        static IEnumerable<GameObject> AllGameObjects()
         {
             var stack = new Stack<Transform>();
             for (int i = s_Roots.Count - 1; i >= 0; i--) stack.Push(s_Roots[i]);
@@ -320,36 +219,25 @@ namespace UnityEngine
             {
                 Transform t = stack.Pop();
                 GameObject go = t.m_GameObject;
-                if (go == null || go.m_Destroyed || go.m_Held) continue;
-                if (!includeInactive && !go.m_ActiveSelf) continue;
+                if (go == null || go.m_Destroyed || go.m_Held || !go.m_ActiveSelf) continue;
                 yield return go;
                 for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
             }
         }
 
-        internal static Object FindObject(Type type, bool includeInactive)
-        {
-            var l = FindObjects(type, includeInactive, true);
-            return l.Count > 0 ? l[0] : null;
-        }
-
-        internal static List<Object> FindObjects(Type type, bool includeInactive, bool first = false)
+        internal static List<Object> FindObjects(Type type)
         {
             var result = new List<Object>();
-            foreach (var go in AllGameObjects(includeInactive))
+            foreach (var go in AllGameObjects())
             {
                 if (type.IsInstanceOfType(go))
                 {
                     result.Add(go);
-                    if (first) return result;
                     continue;
                 }
                 foreach (var c in go.m_Components)
                 {
-                    if (c.m_Destroyed || !type.IsInstanceOfType(c)) continue;
-                    if (!includeInactive && c is Behaviour b && !b.m_Enabled) continue;
-                    result.Add(c);
-                    if (first) return result;
+                    if (!c.m_Destroyed && type.IsInstanceOfType(c) && !(c is Behaviour b && !b.m_Enabled)) result.Add(c);
                 }
             }
             return result;
@@ -360,7 +248,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(path)) return null;
             bool rooted = path.StartsWith("/");
             string[] parts = path.Trim('/').Split('/');
-            foreach (var go in AllGameObjects(false))
+            foreach (var go in AllGameObjects())
             {
                 if (go.m_Name != parts[parts.Length - 1]) continue;
                 Transform t = go.m_Transform;
@@ -377,42 +265,11 @@ namespace UnityEngine
 
         // ---- lifecycle ----
 
-        static Messages GetMessages(Type type)
-        {
-            if (s_Messages.TryGetValue(type, out var m)) return m;
-            m = new Messages();
-            if (typeof(MonoBehaviour).IsAssignableFrom(type))
-            {
-                m.Awake = FindMessage(type, "Awake");
-                m.OnEnable = FindMessage(type, "OnEnable");
-                m.Start = FindMessage(type, "Start");
-                m.FixedUpdate = FindMessage(type, "FixedUpdate");
-                m.Update = FindMessage(type, "Update");
-                m.LateUpdate = FindMessage(type, "LateUpdate");
-                m.OnDisable = FindMessage(type, "OnDisable");
-                m.OnDestroy = FindMessage(type, "OnDestroy");
-                m.HasUpdates = m.FixedUpdate != null || m.Update != null || m.LateUpdate != null;
-            }
-            s_Messages[type] = m;
-            return m;
-        }
-
         static bool IsCoreType(Type t) =>
             t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object)
             || t == typeof(object) || t == typeof(Transform) || t == typeof(GameObject);
 
-        static MethodInfo FindMessage(Type type, string name)
-        {
-            for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
-            {
-                foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (mi.Name == name && mi.GetParameters().Length == 0 && !mi.IsAbstract && !mi.ContainsGenericParameters) return mi;
-                }
-            }
-            return null;
-        }
-
+        // The script's own methods of that name with at most one parameter, the most derived first.
         static List<MethodInfo> MethodsNamed(Type type, string name)
         {
             if (s_Methods.TryGetValue((type, name), out var list)) return list;
@@ -424,9 +281,15 @@ namespace UnityEngine
                     if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsAbstract && !mi.ContainsGenericParameters) list.Add(mi);
                 }
             }
-            s_Methods[(type, name)] = list;
-            return list;
+            return s_Methods[(type, name)] = list;
         }
+
+        static MethodInfo FindMessage(Type type, string name) => MethodsNamed(type, name).Find(mi => mi.GetParameters().Length == 0);
+
+        // Engine messages are looked for on scripts only.
+        static MethodInfo Message(Behaviour b, string name) => b is MonoBehaviour ? FindMessage(b.GetType(), name) : null;
+
+        static bool HasUpdates(Behaviour b) => Message(b, "FixedUpdate") != null || Message(b, "Update") != null || Message(b, "LateUpdate") != null;
 
         internal static MethodInfo FindMethod(Type type, string name, object value)
         {
@@ -434,16 +297,9 @@ namespace UnityEngine
             foreach (var mi in MethodsNamed(type, name))
             {
                 var ps = mi.GetParameters();
-                if (ps.Length == 0)
-                {
-                    if (zero == null) zero = mi;
-                }
-                else if (one == null)
-                {
-                    Type pt = ps[0].ParameterType;
-                    bool fits = value == null ? !pt.IsValueType || Nullable.GetUnderlyingType(pt) != null : pt.IsInstanceOfType(value);
-                    if (fits) one = mi;
-                }
+                if (ps.Length == 0) zero ??= mi;
+                else if (one == null && (value == null ? !ps[0].ParameterType.IsValueType || Nullable.GetUnderlyingType(ps[0].ParameterType) != null
+                    : ps[0].ParameterType.IsInstanceOfType(value))) one = mi;
             }
             return value != null ? one ?? zero : zero ?? one;
         }
@@ -463,50 +319,38 @@ namespace UnityEngine
 
         static void Report(Exception e)
         {
-            if (CatchExceptions)
-            {
-                Debug.LogException(e);
-                return;
-            }
-            ExceptionDispatchInfo.Capture(e).Throw();
+            if (!CatchExceptions) ExceptionDispatchInfo.Capture(e).Throw();
+            Debug.LogException(e);
         }
 
-        static void Call(Behaviour b, MethodInfo m)
+        // A message that returns an enumerator runs as a coroutine (a sent one only on an active object).
+        static void Call(Behaviour b, MethodInfo m, object value = null, bool sent = false)
         {
             if (m == null) return;
-            object r = InvokeMethod(b, m, null);
-            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.m_Destroyed) StartCoroutine(mb, e, null);
+            object r = InvokeMethod(b, m, value);
+            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.m_Destroyed && (!sent || mb.gameObject.activeInHierarchy)) StartCoroutine(mb, e, null);
         }
 
-        internal static void SendMessage(GameObject go, string methodName, object value, bool requireReceiver)
+        internal static void SendMessage(GameObject go, string methodName, object value)
         {
             if (go == null || go.m_Destroyed || !go.activeInHierarchy) return;
             foreach (var c in go.m_Components.ToArray())
             {
-                if (c.m_Destroyed || !(c is MonoBehaviour)) continue;
-                MethodInfo m = FindMethod(c.GetType(), methodName, value);
-                if (m != null) Call((Behaviour)c, m, value);
+                if (!c.m_Destroyed && c is MonoBehaviour mb) Call(mb, FindMethod(c.GetType(), methodName, value), value, true);
             }
-        }
-
-        static void Call(Behaviour b, MethodInfo m, object value)
-        {
-            object r = InvokeMethod(b, m, value);
-            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e, null);
         }
 
         static void Wake(Behaviour b)
         {
-            Messages m = GetMessages(b.GetType());
             if (!b.m_Awoken)
             {
                 b.m_Awoken = true;
-                Call(b, m.Awake);
+                Call(b, Message(b, "Awake"));
             }
-            if (b.m_Enabled && !b.m_Live && !b.m_Destroyed && b.m_GameObject.activeInHierarchy) Enable(b, m);
+            if (b.m_Enabled && !b.m_Live && !b.m_Destroyed && b.m_GameObject.activeInHierarchy) Enable(b);
         }
 
-        static void Enable(Behaviour b, Messages m)
+        static void Enable(Behaviour b)
         {
             b.m_Live = true;
             if (b is MonoBehaviour && !b.m_Started && !b.m_StartQueued)
@@ -514,16 +358,15 @@ namespace UnityEngine
                 b.m_StartQueued = true;
                 s_PendingStarts.Add(b);
             }
-            if (m.HasUpdates) s_Updaters.Add(b);
-            Call(b, m.OnEnable);
+            if (HasUpdates(b)) s_Updaters.Add(b);
+            Call(b, Message(b, "OnEnable"));
         }
 
         static void Disable(Behaviour b)
         {
             b.m_Live = false;
-            Messages m = GetMessages(b.GetType());
-            if (m.HasUpdates) s_Updaters.Remove(b);
-            Call(b, m.OnDisable);
+            if (HasUpdates(b)) s_Updaters.Remove(b);
+            Call(b, Message(b, "OnDisable"));
         }
 
         internal static void EnabledChanged(Behaviour b)
@@ -533,6 +376,7 @@ namespace UnityEngine
             else if (b.m_Live) Disable(b);
         }
 
+        // Stops early when a script deactivates the object while it is being woken.
         internal static void Activate(GameObject go)
         {
             foreach (var c in go.m_Components.ToArray())
@@ -562,7 +406,6 @@ namespace UnityEngine
 
         static void RunStarts()
         {
-            if (s_PendingStarts.Count == 0) return;
             var list = s_PendingStarts.ToArray();
             s_PendingStarts.Clear();
             foreach (var b in list)
@@ -570,17 +413,16 @@ namespace UnityEngine
                 b.m_StartQueued = false;
                 if (b.m_Destroyed || b.m_Started || !b.m_Live) continue;
                 b.m_Started = true;
-                Call(b, GetMessages(b.GetType()).Start);
+                Call(b, Message(b, "Start"));
             }
         }
 
-        static void CallUpdates(Func<Messages, MethodInfo> pick)
+        static void CallUpdates(string message)
         {
-            if (s_Updaters.Count == 0) return;
             foreach (var b in s_Updaters.ToArray())
             {
                 if (!b.m_Live || !b.m_Started || b.m_Destroyed) continue;
-                MethodInfo m = pick(GetMessages(b.GetType()));
+                MethodInfo m = Message(b, message);
                 if (m != null) InvokeMethod(b, m, null);
             }
         }
@@ -606,10 +448,11 @@ namespace UnityEngine
             return co;
         }
 
+        // Runs the coroutine to its next yield: a nested enumerator runs inside it, a coroutine is waited
+        // for, WaitForSeconds waits on game time, anything else waits a frame.
         static void Advance(Coroutine co)
         {
             co.m_HasTime = false;
-            co.m_EndOfFrame = false;
             co.m_WaitFor = null;
             while (!co.m_Done)
             {
@@ -652,12 +495,7 @@ namespace UnityEngine
                     co.m_HasTime = true;
                     co.m_ResumeTime = s_Time + w.m_Seconds;
                 }
-                else if (y is WaitForEndOfFrame)
-                {
-                    co.m_EndOfFrame = true;
-                }
                 co.m_YieldFrame = s_Frame;
-                co.m_YieldInEnd = s_InEndPhase;
                 return;
             }
         }
@@ -671,9 +509,8 @@ namespace UnityEngine
             }
         }
 
-        static void RunCoroutines(bool endPhase)
+        static void RunCoroutines()
         {
-            if (s_Coroutines.Count == 0) return;
             foreach (var co in s_Coroutines.ToArray())
             {
                 if (co.m_Done) continue;
@@ -682,13 +519,7 @@ namespace UnityEngine
                     co.m_Done = true;
                     continue;
                 }
-                if (co.m_EndOfFrame != endPhase) continue;
-                if (endPhase)
-                {
-                    if (co.m_YieldFrame == s_Frame && co.m_YieldInEnd) continue;
-                }
-                else if (co.m_YieldFrame >= s_Frame) continue;
-                if (co.m_WaitFor != null && !co.m_WaitFor.m_Done) continue;
+                if (co.m_YieldFrame >= s_Frame || co.m_WaitFor != null && !co.m_WaitFor.m_Done) continue;
                 if (co.m_HasTime && s_Time + Eps < co.m_ResumeTime) continue;
                 Advance(co);
             }
@@ -696,56 +527,24 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
         {
-            foreach (var co in s_Coroutines)
-            {
-                if (!co.m_Done && co.m_Owner == (object)owner && match(co)) co.m_Done = true;
-            }
+            foreach (var co in s_Coroutines) if (!co.m_Done && co.m_Owner == (object)owner && match(co)) co.m_Done = true;
         }
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time)
         {
-            MethodInfo m = null;
-            foreach (var mi in MethodsNamed(owner.GetType(), name ?? ""))
-            {
-                if (mi.GetParameters().Length == 0)
-                {
-                    m = mi;
-                    break;
-                }
-            }
+            MethodInfo m = FindMessage(owner.GetType(), name ?? "");
             if (m == null)
             {
                 Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called.");
                 return;
             }
-            s_Invokes.Add(new InvokeEntry
-            {
-                Owner = owner, Name = name, Method = m, Due = s_Time + Math.Max(0f, time), Repeat = repeat, Frame = s_Frame
-            });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s_Invokes)
-            {
-                if (e.Owner == (object)owner && (name == null || e.Name == name)) e.Cancelled = true;
-            }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s_Invokes)
-            {
-                if (!e.Cancelled && e.Owner == (object)owner && (name == null || e.Name == name)) return true;
-            }
-            return false;
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = m, Due = s_Time + Math.Max(0f, time), Frame = s_Frame });
         }
 
         static void RunInvokes()
         {
-            if (s_Invokes.Count == 0) return;
             foreach (var e in s_Invokes.ToArray())
             {
                 if (e.Cancelled) continue;
@@ -755,8 +554,7 @@ namespace UnityEngine
                     continue;
                 }
                 if (e.Frame >= s_Frame || s_Time + Eps < e.Due) continue;
-                if (e.Repeat > 0f) e.Due += e.Repeat;
-                else e.Cancelled = true;
+                e.Cancelled = true;
                 InvokeMethod(e.Owner, e.Method, null);
             }
         }
@@ -766,12 +564,8 @@ namespace UnityEngine
         internal static void QueueDestroy(Object obj, float t)
         {
             if (obj == null) return;
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
-            s_Destroys.Add(new DestroyEntry { Obj = obj, Due = s_Time + Math.Max(0f, t) });
+            if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            else s_Destroys.Add((obj, s_Time + Math.Max(0f, t)));
         }
 
         static void RunDestroys()
@@ -785,7 +579,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        static void DestroyNow(Object obj)
         {
             if (obj == null) return;
             if (obj is GameObject go)
@@ -799,17 +593,13 @@ namespace UnityEngine
                 t.m_Parent = null;
                 MarkDestroyed(go);
             }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-            }
             else if (obj is Component c)
             {
                 if (c is Behaviour b)
                 {
                     if (b is MonoBehaviour mb) StopCoroutines(mb, co => true);
                     if (b.m_Live) Disable(b);
-                    if (b.m_Awoken && !b.m_Destroyed) Call(b, GetMessages(b.GetType()).OnDestroy);
+                    if (b.m_Awoken && !b.m_Destroyed) Call(b, Message(b, "OnDestroy"));
                 }
                 if (c.m_Destroyed) return;
                 c.m_GameObject?.m_Components.Remove(c);
@@ -828,7 +618,7 @@ namespace UnityEngine
                 if (c is Behaviour b && b.m_Awoken && !b.m_Destroyed)
                 {
                     b.m_Awoken = false;
-                    Call(b, GetMessages(b.GetType()).OnDestroy);
+                    Call(b, Message(b, "OnDestroy"));
                 }
             }
             foreach (var child in go.m_Transform.m_Children.ToArray()) CallOnDestroy(child.m_GameObject);
@@ -854,61 +644,32 @@ namespace UnityEngine
                 if (b is MonoBehaviour mb)
                 {
                     StopCoroutines(mb, co => true);
-                    CancelInvokes(mb, null);
+                    foreach (var e in s_Invokes) if (e.Owner == (object)mb) e.Cancelled = true;
                 }
             }
         }
 
         // ---- Instantiate ----
 
-        internal static Object CloneUnder(Object original, Transform parent, bool worldPositionStays)
-        {
-            GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
-            if (src == null || parent == null) return Clone(original, null, null, parent);
-            Transform st = src.m_Transform;
-            if (worldPositionStays) return Clone(original, st.position, st.rotation, parent);
-            return CloneCore(original, src, st.m_LocalPosition, st.m_LocalRotation, parent, true);
-        }
-
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        // The copy is built under a held (never waking) root, its fields are copied with references into
+        // the cloned hierarchy mapped to the clones, and then it is placed at the scene root and woken.
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
             if (src == null) return CloneAsset(original);
             Transform st = src.m_Transform;
-            return CloneCore(original, src, position ?? st.position, rotation ?? st.rotation, parent, false);
-        }
-
-        static Object CloneCore(Object original, GameObject src, Vector3 pos, Quaternion rot, Transform parent, bool local)
-        {
+            Vector3 pos = position ?? st.position;
+            Quaternion rot = rotation ?? st.rotation;
             var map = new Dictionary<Object, Object>();
             var pairs = new List<(Component, Component)>();
             GameObject root = CloneTree(src, map, pairs, true);
             root.m_Name = src.m_Name + "(Clone)";
             Transform rt = root.m_Transform;
-            rt.m_LocalScale = src.m_Transform.m_LocalScale;
+            rt.m_LocalScale = st.m_LocalScale;
             foreach (var (from, to) in pairs) CopyFields(from, to, map);
-            if (parent != null && !parent.m_Destroyed)
-            {
-                Reparent(rt, parent);
-                if (local)
-                {
-                    rt.m_LocalPosition = pos;
-                    rt.m_LocalRotation = rot;
-                }
-                else
-                {
-                    rt.position = pos;
-                    rt.rotation = rot;
-                    Vector3 ps = parent.lossyScale, s = src.m_Transform.lossyScale;
-                    rt.m_LocalScale = new Vector3(ps.x == 0f ? s.x : s.x / ps.x, ps.y == 0f ? s.y : s.y / ps.y, ps.z == 0f ? s.z : s.z / ps.z);
-                }
-            }
-            else
-            {
-                rt.m_LocalPosition = pos;
-                rt.m_LocalRotation = rot;
-            }
+            rt.m_LocalPosition = pos;
+            rt.m_LocalRotation = rot;
             root.m_Held = false;
             if (root.activeInHierarchy) Activate(root);
             return map[original];
@@ -920,7 +681,6 @@ namespace UnityEngine
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.layer = src.layer;
             go.tag = src.tag;
-            go.isStatic = src.isStatic;
             map[src] = go;
             map[src.m_Transform] = go.m_Transform;
             pairs.Add((src.m_Transform, go.m_Transform));
@@ -936,8 +696,7 @@ namespace UnityEngine
             foreach (var child in src.m_Transform.m_Children)
             {
                 if (child.m_Destroyed) continue;
-                GameObject cg = CloneTree(child.m_GameObject, map, pairs, false);
-                Transform ct = cg.m_Transform;
+                Transform ct = CloneTree(child.m_GameObject, map, pairs, false).m_Transform;
                 Reparent(ct, go.m_Transform);
                 ct.m_LocalPosition = child.m_LocalPosition;
                 ct.m_LocalRotation = child.m_LocalRotation;
@@ -949,18 +708,12 @@ namespace UnityEngine
         static Object CloneAsset(Object original)
         {
             var clone = (Object)Create(original.GetType());
-            var map = new Dictionary<Object, Object> { [original] = clone };
-            CopyFields(original, clone, map);
+            CopyFields(original, clone, new Dictionary<Object, Object> { [original] = clone });
             clone.m_Name = original.m_Name + "(Clone)";
-            clone.hideFlags = original.hideFlags;
             return clone;
         }
 
-        static bool IsEngineNamespace(Type t)
-        {
-            string ns = t.Namespace;
-            return ns != null && (ns.StartsWith("UnityEngine") || ns.StartsWith("DG"));
-        }
+        static bool HasNamespace(Type t, string prefix) => t.Namespace != null && t.Namespace.StartsWith(prefix);
 
         static bool IsUnityEvent(Type t)
         {
@@ -971,13 +724,14 @@ namespace UnityEngine
             return false;
         }
 
+        // Engine and DOTween types copy every field; a script copies only what Unity would serialize.
         static FieldPlan[] PlanFor(Type type)
         {
             if (s_Plans.TryGetValue(type, out var plan)) return plan;
             var list = new List<FieldPlan>();
             for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
             {
-                bool engine = IsEngineNamespace(t);
+                bool engine = HasNamespace(t, "UnityEngine") || HasNamespace(t, "DG");
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var p = new FieldPlan { Field = f, EngineRules = engine };
@@ -985,36 +739,26 @@ namespace UnityEngine
                     else if (IsUnityEvent(f.FieldType)) p.IsUnityEvent = true;
                     else if (!engine)
                     {
-                        bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-                            && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral && IsSerializableType(f.FieldType);
-                        p.Skip = !serialized;
+                        p.Skip = !((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                            && !f.IsInitOnly && !f.IsLiteral && IsSerializableType(f.FieldType));
                     }
                     list.Add(p);
                 }
             }
-            plan = list.ToArray();
-            s_Plans[type] = plan;
-            return plan;
+            return s_Plans[type] = list.ToArray();
         }
 
         static bool IsSerializableType(Type t)
         {
-            if (t.IsArray)
+            if (t.IsArray || IsList(t))
             {
-                Type e = t.GetElementType();
-                return t.GetArrayRank() == 1 && !e.IsArray && !IsList(e) && IsSerializableType(e);
+                Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                return (!t.IsArray || t.GetArrayRank() == 1) && !e.IsArray && !IsList(e) && IsSerializableType(e);
             }
-            if (IsList(t))
-            {
-                Type e = t.GetGenericArguments()[0];
-                return !e.IsArray && !IsList(e) && IsSerializableType(e);
-            }
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;
-            if (typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsPointer || t == typeof(object)) return false;
-            if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            if (t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return true;
-            return t.IsDefined(typeof(SerializableAttribute), false);
+            if (HasNamespace(t, "System")) return false;
+            return HasNamespace(t, "UnityEngine") || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
@@ -1031,21 +775,21 @@ namespace UnityEngine
             foreach (var p in PlanFor(from.GetType()))
             {
                 if (p.Skip) continue;
-                if (p.IsUnityEvent)
+                if (!p.IsUnityEvent)
                 {
-                    if (p.Field.GetValue(to) == null && !p.Field.FieldType.IsAbstract)
-                    {
-                        try
-                        {
-                            p.Field.SetValue(to, Activator.CreateInstance(p.Field.FieldType));
-                        }
-                        catch (MissingMethodException)
-                        {
-                        }
-                    }
-                    continue;
+                    p.Field.SetValue(to, CopyValue(p.Field.GetValue(from), map, p.EngineRules, depth));
                 }
-                p.Field.SetValue(to, CopyValue(p.Field.GetValue(from), map, p.EngineRules, depth));
+                else if (p.Field.GetValue(to) == null && !p.Field.FieldType.IsAbstract)
+                {
+                    // Listeners added by code are not serialized: the copy gets an empty event.
+                    try
+                    {
+                        p.Field.SetValue(to, Activator.CreateInstance(p.Field.FieldType));
+                    }
+                    catch (MissingMethodException)
+                    {
+                    }
+                }
             }
         }
 
@@ -1054,8 +798,7 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             Type t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || v is Type) return v;
-            if (depth > 16) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || v is Type || depth > 16) return v;
             if (v is Array a)
             {
                 if (a.Rank != 1) return a.Clone();
@@ -1078,10 +821,7 @@ namespace UnityEngine
                     foreach (DictionaryEntry de in (IDictionary)v) nd[de.Key] = CopyValue(de.Value, map, engine, depth + 1);
                     return nd;
                 }
-                if (engine && (def == typeof(HashSet<>) || def == typeof(Queue<>) || def == typeof(Stack<>)))
-                {
-                    return Activator.CreateInstance(t, v);
-                }
+                if (engine && (def == typeof(HashSet<>) || def == typeof(Queue<>) || def == typeof(Stack<>))) return Activator.CreateInstance(t, v);
             }
             if (t.IsValueType)
             {
@@ -1090,8 +830,7 @@ namespace UnityEngine
                 CopyFields(v, copy, map, depth + 1);
                 return copy;
             }
-            bool byValue = t.Namespace != null && t.Namespace.StartsWith("UnityEngine")
-                || !engine && IsSerializableType(t) && !(t.Namespace != null && t.Namespace.StartsWith("DG"));
+            bool byValue = HasNamespace(t, "UnityEngine") || !engine && IsSerializableType(t) && !HasNamespace(t, "DG");
             if (!byValue || t.Assembly != typeof(Object).Assembly) return v;
             object clone = Create(t);
             CopyFields(v, clone, map, depth + 1);
@@ -1112,53 +851,29 @@ namespace UnityEngine
                     break;
                 }
             }
-            s_NeedsDeep[t] = r;
-            return r;
+            return s_NeedsDeep[t] = r;
         }
     }
 
     public static class Time
     {
         public static float time => (float)Engine.s_Time;
-        public static double timeAsDouble => Engine.s_Time;
         public static float deltaTime => Engine.s_DeltaTime;
-        public static float unscaledTime => (float)Engine.s_UnscaledTime;
-        public static float unscaledDeltaTime => Engine.s_UnscaledDeltaTime;
-        public static float realtimeSinceStartup => (float)Engine.s_UnscaledTime;
-        public static float timeSinceLevelLoad => (float)Engine.s_Time;
-        public static float smoothDeltaTime => Engine.s_DeltaTime;
-        public static float fixedTime => (float)Engine.s_Time;
-        public static int frameCount => Engine.s_Frame;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float timeScale { get; set; } = 1f;
     }
 
     public static class Input
     {
         static Vector3 s_Position;
-        static bool s_HostDown;
-        static bool s_LastDown;
-        static bool s_PressLatched;
-        static bool s_ReleaseLatched;
-        static bool s_Held;
-        static bool s_Pressed;
-        static bool s_Released;
+        static bool s_HostDown, s_LastDown, s_PressLatched, s_Held, s_Pressed;
 
         public static Vector3 mousePosition => s_Position;
-        public static int touchCount => 0;
-        public static bool touchSupported => false;
-        public static bool mousePresent => true;
-        public static bool multiTouchEnabled { get; set; }
-        public static bool anyKey => s_Held;
-        public static bool anyKeyDown => s_Pressed;
 
         // Host hook (no Unity name): where the pointer is and whether the primary button is held.
+        // A press between two frames shows in the next frame even if released again before it.
         public static void SetMouse(Vector3 position, bool down)
         {
             s_Position = position;
             if (down && !s_HostDown) s_PressLatched = true;
-            if (!down && s_HostDown) s_ReleaseLatched = true;
             s_HostDown = down;
         }
 
@@ -1166,47 +881,23 @@ namespace UnityEngine
         {
             s_Held = s_HostDown;
             s_Pressed = s_PressLatched || (s_HostDown && !s_LastDown);
-            s_Released = s_ReleaseLatched || (!s_HostDown && s_LastDown && !s_Pressed);
             s_PressLatched = false;
-            s_ReleaseLatched = false;
             s_LastDown = s_HostDown;
         }
 
         internal static void ResetState()
         {
             s_Position = Vector3.zero;
-            s_HostDown = s_LastDown = s_PressLatched = s_ReleaseLatched = s_Held = s_Pressed = s_Released = false;
+            s_HostDown = s_LastDown = s_PressLatched = s_Held = s_Pressed = false;
         }
 
         public static bool GetMouseButton(int button) => button == 0 && s_Held;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Pressed;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_Released;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
     }
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1080;
-        public static int height { get; private set; } = 1920;
-        public static float dpi => 440f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; } = -1;
-
-        public static void SetResolution(int w, int h, bool fullscreen)
-        {
-            width = w;
-            height = h;
-            fullScreen = fullscreen;
-        }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
+        public static int width => 1080;
+        public static int height => 1920;
     }
 }

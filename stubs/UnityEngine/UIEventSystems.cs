@@ -5,56 +5,18 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-
     public class UIBehaviour : MonoBehaviour
     {
         protected virtual void OnEnable() { }
-        protected virtual void OnDisable() { }
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public class EventSystem : UIBehaviour
-    {
-        // Enabled systems in the order they were enabled; destroyed ones are dropped when read.
-        static readonly List<EventSystem> systems = new List<EventSystem>();
-
-        public static EventSystem current
-        {
-            get
-            {
-                systems.RemoveAll(s => s == null);
-                return systems.Count > 0 ? systems[systems.Count - 1] : null;
-            }
-            set
-            {
-                systems.Remove(value);
-                if (value != null) systems.Add(value);
-            }
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            systems.Remove(this);
-            systems.Add(this);
-        }
-
-        protected override void OnDisable()
-        {
-            systems.Remove(this);
-            base.OnDisable();
-        }
-    }
+    public class EventSystem : UIBehaviour { }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
         public EventSystem eventSystem { get; }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -63,9 +25,7 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
     }
 
     public enum EventTriggerType
@@ -74,7 +34,7 @@ namespace UnityEngine.EventSystems
         Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -88,15 +48,11 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers { get => entries ?? (entries = new List<Entry>()); set => entries = value; }
 
-        // Host-facing: the host calls these when it decides the pointer reaches this object.
-        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-
-        void Execute(EventTriggerType id, BaseEventData eventData)
+        // Host-facing: the host calls this when it decides the pointer reaches this object.
+        public virtual void OnPointerDown(PointerEventData eventData)
         {
             foreach (Entry entry in triggers.ToArray())
-                if (entry != null && entry.eventID == id) entry.callback?.Invoke(eventData);
+                if (entry != null && entry.eventID == EventTriggerType.PointerDown) entry.callback?.Invoke(eventData);
         }
     }
 }
