@@ -7,11 +7,7 @@ public class DeathTests
 {
     static void Land(int times)
     {
-        for (int i = 0; i < times; i++)
-        {
-            if (Game_Controller.instance.Get_ActiveFloor().IsLocked()) Assert.Null(Host.Do("press"));
-            Assert.Null(Host.Do("land"));
-        }
+        for (int i = 0; i < times; i++) TestGame.Do("land");
     }
 
     static void Die(int landings)

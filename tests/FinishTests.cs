@@ -9,11 +9,7 @@ public class FinishTests
     /// <summary>Lands every floor (pressing the lock buttons on the way), then the finish button.</summary>
     static void Clear(int floors = 20)
     {
-        for (int i = 0; i < floors; i++)
-        {
-            Host.Do("press");
-            Assert.Null(Host.Do("land"));
-        }
+        for (int i = 0; i < floors; i++) TestGame.Do("land");
         Assert.Null(Host.Do("press"));
         Engine.Run(2f);
     }

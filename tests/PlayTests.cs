@@ -13,12 +13,7 @@ public class PlayTests
     static Collider Tile => Gc.Get_ActiveFloor().transform.Find("Coll/collTile").GetComponent<Collider>();
     static int Count(Transform parent, string name) => parent.Cast<Transform>().Count(t => t.name == name + "(Clone)");
 
-    /// <summary>A typed action; a lock-button floor that may come up at random is pressed first.</summary>
-    static void Do(string action)
-    {
-        if (Gc.Get_ActiveFloor().IsLocked()) Assert.Null(Host.Do("press"));
-        Assert.Null(Host.Do(action));
-    }
+    static void Do(string action) => TestGame.Do(action);
 
     [Fact]
     public void Drag_TurnsThePivotSpinsTheBallAndMovesTheParallaxUpToItsLimit()

@@ -30,6 +30,13 @@ public static class TestGame
         Assert.Null(Host.Do("tap"));
     }
 
+    /// <summary>A typed action; a lock-button floor that may come up at random is pressed first.</summary>
+    public static void Do(string action)
+    {
+        if (DeepJump.Game_Controller.instance.Get_ActiveFloor().IsLocked()) Assert.Null(Host.Do("press"));
+        Assert.Null(Host.Do(action));
+    }
+
     public static string TempPrefs()
     {
         return Path.Combine(Path.GetTempPath(), "deepjump-" + Path.GetRandomFileName() + ".prefs");
