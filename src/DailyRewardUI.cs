@@ -122,7 +122,7 @@ public class DailyRewardUI : MonoBehaviour
         // already closed it.
         Run.After(8.0f, () => 
         {
-			if(!canvasPopUps.enabled) return;
+			if(!btnOK.enabled) return;
 			
             Hide();
             DeepJump.UI_Controller.instance.DailyCloseCallback();
@@ -131,6 +131,7 @@ public class DailyRewardUI : MonoBehaviour
 
     public void Hide()
     {
+        btnOK.enabled = false;
         cgContent.DOFade(0, 0.15f).SetEase(Ease.OutCubic).OnComplete(() =>
         {
             for(int i=0;i<rewardElements.Length;++i)

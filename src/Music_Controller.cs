@@ -55,7 +55,7 @@ public class Music_Controller : MonoBehaviour
 
     /// <summary>
     /// The first clip plays only once; each later pass of the while loop walks clips 1 onward
-    /// again, so clip 0 is not repeated.
+    /// again, so clip 0 is not repeated unless it is the only clip.
     /// </summary>
     IEnumerator Loop(AudioClip[] _clips, float fade_lenght, bool loop = true)
     {
@@ -68,7 +68,7 @@ public class Music_Controller : MonoBehaviour
         current_source.DOFade(maxVolume, 3).SetEase(Ease.Linear);
         while (loop)
         {
-            for (int i = 1; i < _clips.Length; i++)
+            for (int i = _clips.Length > 1 ? 1 : 0; i < _clips.Length; i++)
             {
                 // Starts the next clip fade_lenght seconds before the current one ends, e.g. a 120
                 // s clip with a 4 s fade swaps at 116 s.

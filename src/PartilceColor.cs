@@ -13,10 +13,9 @@ public class PartilceColor : MonoBehaviour
     }
 
     /// <summary>
-    /// Each enable subscribes again, but only destroy unsubscribes, so disabling and re-enabling
-    /// adds another handler.
+    /// Each enable subscribes again, so each disable unsubscribes.
     /// </summary>
-    private void OnDestroy()
+    private void OnDisable()
     {
         DeepJump.Color_Controller.instance.OnColorUpdate -= UpdateColor;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using DeepJump;
 using UnityEngine;
 using Xunit;
@@ -114,6 +115,13 @@ public class DailyMusicTests
         Assert.Equal("music2", mc.a_source.clip.name);
         Engine.Run(15f);
         Assert.Equal("music1", mc.b_source.clip.name);
+        Assert.True(mc.b_source.isPlaying);
+
+        // A single looping clip crosses over to itself rather than spinning without a yield.
+        mc.clips = new[] { mc.clips[0] };
+        Assert.True(Task.Run(() => mc.Play_Music(1f)).Wait(5000));
+        Engine.Run(20f);
+        Assert.Equal("music0", mc.b_source.clip.name);
         Assert.True(mc.b_source.isPlaying);
     }
 

@@ -29,6 +29,12 @@ public class PlayTests
         Assert.Equal(-0.0625f, back.localPosition.x, 3);
         for (int i = 0; i < 6; i++) Host.Do("drag -540");
         Assert.Equal(1.8125f, back.localPosition.x, 3);
+
+        // A drag within the trail's 0.5 s ease takes over from the earlier one at once.
+        ParticleSystem trail = ball.parent.Find("fx/psTrail").GetComponent<ParticleSystem>();
+        Host.Drag(54);
+        Host.Drag(540);
+        Assert.InRange(trail.main.startLifetime.constant, 10f, 13f);
     }
 
     [Fact]

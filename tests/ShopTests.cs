@@ -52,6 +52,12 @@ public class ShopTests
         Assert.Null(Host.Do("click btnBackSkins"));
         Assert.Equal("menu", Host.ScreenName());
         Assert.Equal(0, PlayerPrefs.GetInt("gameplay.coin"));
+
+        // Back within the menu's 0.3 s hide fade leaves the menu showing.
+        Assert.Null(Host.Click("btnSkins"));
+        Assert.Null(Host.Click("btnBackSkins"));
+        Engine.Run(1f);
+        Assert.Equal("menu", Host.ScreenName());
     }
 
     [Fact]

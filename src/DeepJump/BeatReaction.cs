@@ -32,9 +32,10 @@ namespace DeepJump
             scaleOldValue = transform.localScale.x;
 
             // Subscribing is delayed half a second, so BackGround.instance has to exist by then;
-            // OnDestroy unsubscribes without that delay.
+            // a decoration destroyed before then is not subscribed.
             Run.After(0.5f, delegate
             {
+                if (this == null) return;
                 BackGround.instance.moveUp += React;
                 if (parallax) BackGround.instance.moveParallax += ReactParallax;
             });

@@ -158,6 +158,11 @@ namespace DeepJump
 				matFloorChest.SetFloat ("_RampThreshold", nextData.colorFloorChest.thresholdRamp);
 				matFloorChest.SetFloat ("_RampSmooth", nextData.colorFloorChest.smoothingRamp);
 			}
+			if (nextData.colorFloorChest.rim) {
+				matFloorChest.SetColor ("_RimColor", nextData.colorFloorChest.colorRim);
+				matFloorChest.SetFloat ("_RimMin", nextData.colorFloorChest.minRim);
+				matFloorChest.SetFloat ("_RimMax", nextData.colorFloorChest.maxRim);
+			}
 
 			// Tile
 			matTile.SetColor ("_Color", nextData.colorTile.colorMain);

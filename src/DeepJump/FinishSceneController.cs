@@ -73,6 +73,7 @@ namespace DeepJump
                 rigidJails[i].isKinematic = true;
             }
             transButton.Find("arrow").gameObject.SetActive(true);
+            transButton.Find("arrow").DOKill();
             transButton.Find("arrow").DOLocalMoveY(0.1f, 0.3f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 
             transLocks[0].DOScale(0.7f, 0.3f).SetEase(Ease.OutBack);

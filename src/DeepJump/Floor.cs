@@ -88,9 +88,9 @@ namespace DeepJump
             }
 
 
-            // A floor with a button keeps its springs down until Unlock; without one the springs
-            // pop up at once.
-            if (!hasButton)
+            // A floor with a button keeps its springs down until Unlock; without one, or in
+            // perfect mode where the lock is skipped, the springs pop up at once.
+            if (!hasButton || Game_Controller.instance.InPerfect())
             {
                 ActivateSpring();
             }

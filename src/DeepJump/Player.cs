@@ -93,8 +93,7 @@ namespace DeepJump
 			{
 				animSkin.Play("ballHit_MultiSkin");
 			}
-			// The speed is set on "ballHit" even when the multi-skin clip was played.
-			animSkin["ballHit"].speed = speed;
+			animSkin[skins3D.Count == 1 ? "ballHit" : "ballHit_MultiSkin"].speed = speed;
 			StartCoroutine("IE_DoBounce");
 
 			if(willStop)

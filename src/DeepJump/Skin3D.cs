@@ -70,10 +70,10 @@ namespace DeepJump
 		{
 			velocityTrail = delta;
 
-			// The value is used as the kill id, but the tween below sets no id.
-			DOTween.Kill(velocityTrail);
+			// The earlier ease is killed, so it cannot overwrite the new velocity.
+			DOTween.Kill(this);
 			// The trail velocity eases back to 0 over 0.5 s.
-			DOTween.To(()=> velocityTrail, x=> velocityTrail = x, 0.0f, 0.5f);
+			DOTween.To(()=> velocityTrail, x=> velocityTrail = x, 0.0f, 0.5f).SetTarget(this);
 		}
 
 		public void Blow()

@@ -273,11 +273,11 @@ namespace DeepJump
 		private void SkinsToMain()
 		{
 			HideSkins();
-			ShowMain();
+			ShowMain(!btnNext.gameObject.activeSelf);
 
 			// An active Next button means the level-complete screen was showing before the shop
-			// opened. In that case the level-pass panel is restored instead of the score and
-			// progress bar, and the coin counter is faded back out.
+			// opened. In that case the play trigger stays off, the level-pass panel is restored
+			// instead of the score and progress bar, and the coin counter is faded back out.
 			if (btnNext.gameObject.activeSelf)
 			{			
 				cgLevelPass.DOFade(1.0f, 0.2f);
@@ -308,7 +308,7 @@ namespace DeepJump
 		private void EnviroToMain()
 		{
 			HideEnviro();
-			ShowMain();
+			ShowMain(!btnNext.gameObject.activeSelf);
 
 			// Same rule as SkinsToMain: an active Next button means the finish screen must be
 			// restored rather than the in-game score.
@@ -554,6 +554,8 @@ namespace DeepJump
 			// false.
 			eTriggerPlay.enabled = playTrigger;
 
+			// A hide fade still running is killed, so its callback cannot switch the canvas off.
+			cgButtons.DOKill();
 			cgButtons.DOFade(1.0f, 0.3f).SetEase(Ease.OutCubic);
 			btnSkins.transform.DOLocalMoveX(0.0f, 0.3f).SetEase(Ease.OutBack);
 			btnEnviro.transform.DOLocalMoveX(0.0f, 0.3f).SetDelay(0.1f).SetEase(Ease.OutBack);
@@ -588,8 +590,7 @@ namespace DeepJump
 		private void HideMain()
 		{
 			// The canvas is disabled only after the fade completes, so the fade stays visible. A
-			// ShowMain that comes before the 0.3 second fade ends will have its enabled canvas
-			// switched off by this callback.
+			// ShowMain that comes before the 0.3 second fade ends kills this fade and its callback.
 			cgButtons.DOFade(0.0f, 0.3f).SetEase(Ease.OutCubic).OnComplete(() => { canvasMain.enabled = false; });
 			btnSkins.transform.DOLocalMoveX(-250.0f, 0.2f).SetEase(Ease.OutCubic);
 			btnEnviro.transform.DOLocalMoveX(-250.0f, 0.2f).SetEase(Ease.OutCubic);
