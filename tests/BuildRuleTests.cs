@@ -2,7 +2,7 @@ using DeepJump;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rules the first build rests on, on single objects without the scene.</summary>
+/// <summary>Rules of the tower build, level choice and colour themes, on single objects without the scene.</summary>
 public class BuildRuleTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using DeepJump;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 19, 21 and 23: daily reward, music, tile blow effect.</summary>
+/// <summary>Daily reward, music, tile blow effect.</summary>
 public class DailyMusicTests
 {
     [Fact]

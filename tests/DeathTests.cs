@@ -2,7 +2,7 @@ using DeepJump;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10, 11 and 12: death, second chance, replay; and the rules they rest on.</summary>
+/// <summary>Death, second chance, replay; and the rules they rest on.</summary>
 public class DeathTests
 {
     static void Land(int times)

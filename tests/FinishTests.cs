@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 13, 14, 15 and the chest popup of job 9: finish, chests, next level, bonus level.</summary>
+/// <summary>Finish, chests, next level, bonus level.</summary>
 public class FinishTests
 {
     /// <summary>Lands every floor (pressing the lock buttons on the way), then the finish button.</summary>

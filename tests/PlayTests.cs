@@ -4,7 +4,7 @@ using DeepJump;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 3 to 9: turning the tower, landings, perfect mode, miss, lock-button floors, coins, chests.</summary>
+/// <summary>Turning the tower, landings, perfect mode, miss, lock-button floors, coins, chests.</summary>
 public class PlayTests
 {
     static Game_Controller Gc => Game_Controller.instance;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 16, 17, 18 and 20: skins shop, environment shop, settings, menu links.</summary>
+/// <summary>Skins shop, environment shop, settings, menu links.</summary>
 public class ShopTests
 {
     static void StartWithCoins(int coins)

@@ -2,7 +2,7 @@ using DeepJump;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2 and 22: launch, tap to play, saved progress.</summary>
+/// <summary>Launch, tap to play, saved progress.</summary>
 public class StartTests
 {
     [Fact]
