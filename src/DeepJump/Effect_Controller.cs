@@ -72,7 +72,7 @@ namespace DeepJump
 		}
 
 		public void DO_HitFX (Vector3 _p, int _count) {
-			GameObject go = Instantiate (goPrefWaterSplash) as GameObject;
+			GameObject go = Instantiate (goPrefWaterSplash);
 			Color col = Color_Controller.instance.Get_ActiveData ().colorTile.colorMain;
 			go.transform.parent = trPivot;
 			go.GetComponent <WaterSplash> ().Process (_p, col, true);
@@ -121,19 +121,19 @@ namespace DeepJump
 				lightSun.DOIntensity (1f, 0.3f);
 			});
 
-			GameObject go = Instantiate (goPrefPerfectParticle) as GameObject;
+			GameObject go = Instantiate (goPrefPerfectParticle);
 			Color col = Color_Controller.instance.Get_ActiveData ().colorTile.colorMain;
 			go.transform.parent = trPivot;
 			go.GetComponent <WaterSplash> ().Process (_p, col, false);
 			DO_TubeGradientFX (_stage);
-			 go = Instantiate (goPrefLineAura) as GameObject;
+			 go = Instantiate (goPrefLineAura);
 			go.transform.position = new Vector3 (0, 0, 0);
 			go.transform.parent = trPivot.GetChild (0);
 			go.GetComponent <ParticleSystem> ().Play ();
 		}
 
 		public void DO_SplashFX (Vector3 v, Skin skin) {
-			GameObject go = Instantiate (goPrefSplashParticle) as GameObject;
+			GameObject go = Instantiate (goPrefSplashParticle);
 			go.transform.position = new Vector3 (v.x, 0, v.z);
 			go.transform.parent = trActiveContainer;
 			ParticleSystem mainSys = go.GetComponent <ParticleSystem> ();
@@ -284,7 +284,7 @@ namespace DeepJump
 
 			// The enum value is used as the prefab index, so goPrefTileBlower_s must stay ordered
 			// like FloorType.
-			GameObject goBlower = Instantiate (goPrefTileBlower_s [(int)_foorType]) as GameObject;
+			GameObject goBlower = Instantiate (goPrefTileBlower_s [(int)_foorType]);
 			goBlower.transform.position = Vector3.zero;
 			TileBlower tb = goBlower.GetComponent <TileBlower> ();
 			tb.Blow ();

@@ -683,7 +683,7 @@ namespace DeepJump
         public float Get_LevelProgress()
         {
             // The ratio is clamped, so overshooting steps still show 100%.
-            float result = ((float)stepCurrent / (float)stepLevelMax);
+            float result = ((float)stepCurrent / stepLevelMax);
             return Mathf.Clamp01(result);
         }
 
