@@ -220,7 +220,7 @@ public class PlayTests
         TestGame.Start(3);
         Random.InitState(2);
         Gc.Init();
-        int Step(int i) => Mathf.RoundToInt((float)Scene.Get(Gc.Get_Floor(i), "rotOffset") / 5.8f);
+        int Step(int i) => Mathf.RoundToInt((float)Scene.Get(Gc.Get_Floor(i), "rotOffset") / Game_Controller.angleUnit);
 
         Assert.Equal(8, Step(0));
         Assert.Equal(313.6f, Gc.Get_Floor(0).transform.localEulerAngles.y, 2);

@@ -130,7 +130,7 @@ namespace DeepJump
         /// </summary>
         public void Set_RotationOffset(int _step)
         {
-            rotOffset = _step * 5.8f;
+            rotOffset = _step * Game_Controller.angleUnit;
             transform.localEulerAngles = Vector3.zero;
             transform.localEulerAngles -= new Vector3(0, rotOffset, 0);
 
@@ -141,7 +141,7 @@ namespace DeepJump
         /// </summary>
         public void Set_RotationOffsetWorld(int _step)
         {
-            rotOffset = _step * 5.8f;
+            rotOffset = _step * Game_Controller.angleUnit;
             transform.eulerAngles = Vector3.zero;
             transform.eulerAngles -= new Vector3(0, rotOffset, 0);
 
@@ -247,7 +247,7 @@ namespace DeepJump
         /// </summary>
         public int Get_RotationStep()
         {
-            return (int)(rotOffset / 5.8f);
+            return (int)(rotOffset / Game_Controller.angleUnit);
         }
         /// <summary>
         /// Vector3.zero stands for "no lock"; callers should check Has_Button rather than test the

@@ -41,7 +41,7 @@ namespace DeepJump
 		/// </summary>
 		public	void	Set_RotationOffset(int _step)
 		{
-			rotOffset = _step * 5.8f;
+			rotOffset = _step * Game_Controller.angleUnit;
 			// The angle is reset first so repeated calls set it rather than add to it.
 			transform.localEulerAngles = Vector3.zero;
 			transform.localEulerAngles -= new Vector3(0, rotOffset, 0);
